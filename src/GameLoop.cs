@@ -25,8 +25,10 @@ namespace Assets.game {
         }
 
         void OnApplicationPause(bool pauseStatus) {
+            OEPFramework.Engine.applicationPause.Invoke(pauseStatus);
         }
         void OnApplicationQuit() {
+            OEPFramework.Engine.applicationQuit.Invoke();
         }		
 	}
 }

@@ -34,7 +34,6 @@ using Assets.game.logic.account;
 using Assets.game.logic.account.local;
 using Assets.game.logic.ads;
 using Assets.game.logic.dailyBonus;
-using Assets.game.logic.dependence;
 using Assets.game.logic.knifeSetsRepo;
 using Assets.game.logic.knivesRepo;
 using Assets.game.logic.quality;
@@ -87,7 +86,7 @@ namespace Assets.game.scenes
             };
 
             Locator.Register(new ResourcesService());
-            UIRoots.Init(FindObjectOfType<Canvas>());
+            UIRoots.Init(UnityEngine.Object.FindObjectOfType<Canvas>());
             Localization.Init(Resources.Load<LocalizationSettings>(Defines.System.Localization));
 
             m_router = new AppRouter(this);

@@ -88,7 +88,7 @@ namespace Assets.game.scenes {
     }
 
     public Future
-    OpenStoreGrab(string title, int amount, string icon, string knife) {
+    OpenStoreGrab(string title, int amount, string icon, string knife = null) {
       var completer = new Completer();
 
       // Grabbing closes the popup; the returned future only completes from onClose, once the scene

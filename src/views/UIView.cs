@@ -65,6 +65,7 @@ namespace Assets.game.views {
 
 			if (m_binding != null) {
 				m_binding.Dispose();
+				m_binding = null;
 			}
 		}
 

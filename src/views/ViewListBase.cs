@@ -193,8 +193,8 @@ namespace Assets.game.views {
 
 		public TView GetViewAt(int index)
 		{
-			if (index < 0 || index > m_items.Count)
-				throw new ArgumentNullException(nameof(index));
+			if (index < 0 || index >= m_items.Count)
+				throw new ArgumentOutOfRangeException(nameof(index));
 
 			return m_items[index].view;
 		}
@@ -230,7 +230,7 @@ namespace Assets.game.views {
 		private readonly Transform               m_parent;
 		private readonly bool                    m_worldPositionStays;
 
-		public PooledStructViewList(Func<TViewModel, TView> prefabSelector, Transform parent, bool worldPositionStays) {
+		public PooledStructViewList(Func<TViewModel, TView> prefabSelector, Transform parent, bool worldPositionStays = false) {
 			m_prefabSelector     = prefabSelector;
 			m_parent             = parent;
 			m_worldPositionStays = worldPositionStays;
@@ -260,7 +260,7 @@ namespace Assets.game.views {
 		private readonly Transform               m_parent;
 		private readonly bool                    m_worldPositionStays;
 
-		public PooledKeyedViewList(Func<TViewModel, TView> prefabSelector, Transform parent, bool worldPositionStays) {
+		public PooledKeyedViewList(Func<TViewModel, TView> prefabSelector, Transform parent, bool worldPositionStays = false) {
 			m_prefabSelector     = prefabSelector;
 			m_parent             = parent;
 			m_worldPositionStays = worldPositionStays;

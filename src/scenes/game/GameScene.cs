@@ -91,12 +91,12 @@ namespace Assets.game.scenes.game
             RegisterGameCallbacks();
 
             IBackgroundModel backgroundModel = CreateBackgroundModel();
-            m_backgroundView = UIViews.Resolve<BackgroundView, IBackgroundModel>(Defines.UI.GetLevel(1), backgroundModel, parent:UIRoots.menu);
+            m_backgroundView = UIViews.Resolve<BackgroundView, IBackgroundModel>(Defines.UI.GetLevel(1), backgroundModel, root:UIRoots.menu);
             m_backgroundView.Show();
             IGameModel gameModel = CreateGameModel();
-            m_gameView = UIViews.Resolve<GameView, IGameModel>(Defines.UI.Game, gameModel, parent:UIRoots.menu);
+            m_gameView = UIViews.Resolve<GameView, IGameModel>(Defines.UI.Game, gameModel, root:UIRoots.menu);
             IGameResultModel resultModel = CreateGameResultModel();
-            m_resultView = UIViews.Resolve<GameResultView, IGameResultModel>(Defines.UI.GameResult, resultModel, parent:UIRoots.menu);
+            m_resultView = UIViews.Resolve<GameResultView, IGameResultModel>(Defines.UI.GameResult, resultModel, root:UIRoots.menu);
             IKnifeModel knifeModel = CreateKnifeModel();
             // The knife view goes under the background's knife parent, and its rect is handed back
             // to the background. That is why the background has to be created first.
@@ -347,13 +347,14 @@ namespace Assets.game.scenes.game
             // The reward is read before the ad runs so that the analytics event reports the amount
             // that was shown on the button.
             int reward = m_adsReward.value;
+            int baseReward = m_adsRewardBase.value;
+            int? skillAdsReward = m_adsRewardSkill.value;
             Future.Value()
                 .Then(() => m_ads.ShowGameDefeatAd(reward))
-                .Then(() => SimulateCurrency("gold", m_adsRewardBase.value, m_resultView.adsPoint))
+                .Then(() => SimulateCurrency("gold", baseReward, m_resultView.adsPoint))
                 .Then(() => Future.Delayed(0.2f))
                 .Then(() =>
                 {
-                    int? skillAdsReward = m_adsRewardSkill.value;
                     if (skillAdsReward != null)
                     {
                         m_resultView.OnSkillUsed();

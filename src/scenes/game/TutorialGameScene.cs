@@ -114,7 +114,7 @@ namespace Assets.game.scenes.game
             case InputModuleState.None:
                 // Only return to the hold hint when the knife is resting; releasing during a
                 // flight must not reset the prompt.
-                if (m_game.knife.state == playground.KnifeState.Idle)
+                if (m_game.knife.state == logic.playground.Knife.State.Freeze)
                 {
                     Enter(PRESS_AND_HOLD);
                 }

@@ -89,7 +89,7 @@ namespace Assets.game.scenes.knifeDetails
                     var title = Localization.Localize("SKILL_POPUP_TITLE");
                     var ok = Localization.Localize("SKILL_POPUP_OK");
                     var desc = Localization.Localize(m_currentKnifeDef.value.skillTooltip);
-                    router.Alert(title, desc, hasCancel: true, negative: ok);
+                    router.Alert(title, desc, cancellable: true, negative: ok);
                 }
             };
         }

@@ -11,6 +11,6 @@ namespace Assets.game.scenes.main {
         /// <summary>
         /// Completes once the player has grabbed the reward.
         /// </summary>
-        Future OpenStoreGrab(string title, int amount, string icon, string knife);
+        Future OpenStoreGrab(string title, int amount, string icon, string knife = null);
     }
 }

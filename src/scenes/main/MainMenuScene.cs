@@ -80,12 +80,12 @@ namespace Assets.game.scenes.main
             var ok = Localization.Localize("EXITGAME_POPUP_OK");
             var no = Localization.Localize("EXITGAME_POPUP_NO");
 
-            ((IRouter)router).Alert(title, desc, hasCancel: true, negative: no, positive: ok)
+            ((IRouter)router).Alert(title, desc, cancellable: true, negative: no, positive: ok)
                 .Then(button =>
                 {
-                    // The negative button carries the "ok" label here, so Negative means the
-                    // player confirmed quitting.
-                    if (button == AlertButton.Negative)
+                    // The positive button carries the "ok" label, so Positive means the player
+                    // confirmed quitting.
+                    if (button == AlertButton.Positive)
                     {
                         Application.Quit();
                     }

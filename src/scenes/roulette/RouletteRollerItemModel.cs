@@ -1,10 +1,9 @@
 using System;
 using UnityEngine;
-using DraneTro.Async;
-using DraneTro.Unity;
-using DraneTro.extensions;
-using DraneTro.resources;
-using DraneTro.Localization;
+using CodeWriter.Async;
+using CodeWriter.Unity;
+using CodeWriter.resources;
+using CodeWriter.Localization;
 using Assets.game.views.roulette;
 using Assets.game.logic.knivesRepo;
 using Assets.game.logic.account;

@@ -3,23 +3,13 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Object = UnityEngine.Object;
-using DraneTro.Unity;
-using DraneTro.extensions;
-using DraneTro.logger;
-using DraneTro.Async;
+using CodeWriter.Unity;
+using CodeWriter.Async;
 using Assets.game.views.roulette;
 using Assets.game.logic.knivesRepo;
-using DraneTro.Localization;
-using Assets.game.model;
-using DraneTro.cache;
+using CodeWriter.Localization;
 using Assets.game.logic.account;
-using DraneTro.ECS;
 using Assets.game.logic.roulette;
-using DraneTro.Utils;
-using Assets.game.logic.events;
-using Assets.game.icons;
-using Assets.game.components;
-using Assets.game.logic.events.dispatcher;
 using Assets.game.model.knife;
 
 namespace Assets.game.scenes.roulette

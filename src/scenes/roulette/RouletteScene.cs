@@ -1,17 +1,13 @@
 using System;
-using DraneTro.Unity;
-using DraneTro.ECS;
-using DraneTro.Gameplay;
-using DraneTro.Async;
-using DraneTro.Utils.ec;
+using CodeWriter.Unity;
+using CodeWriter.Async;
 using Assets.game.logic.account;
-using Assets.game.logic.bonus;
 using Assets.game.views.roulette;
-using DraneTro.Analytics;
-using DraneTro.resources;
-using DraneTro.Localization;
+using CodeWriter.Analytics;
+using CodeWriter.resources;
+using CodeWriter.Localization;
 using Assets.game.logic.ads;
-using DraneTro.Audio;
+using CodeWriter.Audio;
 using Assets.game.logic.tutorial;
 
 namespace Assets.game.scenes.roulette

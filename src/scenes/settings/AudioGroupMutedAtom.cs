@@ -1,5 +1,5 @@
-using DraneTro.Async;
-using DraneTro.Audio;
+using CodeWriter.Async;
+using CodeWriter.Audio;
 
 namespace Assets.game.scenes.settings
 {

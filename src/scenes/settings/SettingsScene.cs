@@ -1,19 +1,16 @@
-using DraneTro.Unity;
-using DraneTro.Async;
+using CodeWriter.Unity;
+using CodeWriter.Async;
 using UnityEngine;
 using Assets.game.views.settings;
 using Assets.game.logic.account;
-using DraneTro.Localization;
+using CodeWriter.Localization;
 using System;
-using DraneTro.Storage;
-using DraneTro.cache;
-using DraneTro.Config;
+using CodeWriter.Storage;
+using CodeWriter.Config;
 using Assets.game.logic.quality;
 using Assets.game.model.gameQuality;
-using DraneTro.Audio;
-using DraneTro.Utils;
-using DraneTro.Platforms;
-using DraneTro.Purchasing;
+using CodeWriter.Audio;
+using CodeWriter.Purchasing;
 
 namespace Assets.game.scenes.settings
 {

@@ -5,6 +5,6 @@ namespace Assets.game.scenes.store {
         /// <summary>
         /// Shows a purchased reward and completes after the grab.
         /// </summary>
-        Future OpenStoreGrab(string title, int amount, string type, string knife);
+        Future OpenStoreGrab(string title, int amount, string type, string knife = null);
     }
 }

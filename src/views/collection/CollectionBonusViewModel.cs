@@ -1,7 +1,6 @@
 using CodeWriter.Async;
 using CodeWriter.ViewFramework;
 using System;
-using Utilities;
 
 namespace Assets.game.views.collection
 {

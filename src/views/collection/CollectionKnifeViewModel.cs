@@ -2,7 +2,6 @@ using System;
 using CodeWriter.Async;
 using CodeWriter.ViewFramework;
 using UnityEngine;
-using Utilities;
 
 namespace Assets.game.views.collection
 {

@@ -1,6 +1,5 @@
 using System;
 using CodeWriter.Async;
-using Scripts.game.mvc.speeds;
 using UnityEngine;
 
 namespace Assets.game.views.game

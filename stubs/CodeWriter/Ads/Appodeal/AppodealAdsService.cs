@@ -1,0 +1,50 @@
+// Stand-in for CodeWriter's AppodealAdsService (plain replacement, no ads network): rewarded and
+// interstitial ads are always available and each show ends at once as watched; every show is
+// logged to the console. Only a test sets testNoAds.
+using CodeWriter.Async;
+
+namespace CodeWriter.Ads.Appodeal
+{
+    public sealed class AppodealAdsService : IAdsService
+    {
+        // TEST-ONLY switch: a test's own call sets it so no ad is available (a show then ends as
+        // Failed). No start, setting or file sets it; it is false unless a test sets it.
+        public static bool testNoAds;
+
+        public AppodealAdsService(string appKey, bool testDevice)
+        {
+        }
+
+        public bool isInterstitialAdAvailable
+        {
+            get { return !testNoAds; }
+        }
+
+        public bool isRewardedAdAvailable
+        {
+            get { return !testNoAds; }
+        }
+
+        public Future<InterstitialShowResult> ShowInterstitialAd()
+        {
+            if (testNoAds)
+            {
+                UnityEngine.Debug.Log("Ads: no interstitial ad to show");
+                return Future.Value(InterstitialShowResult.Failed);
+            }
+            UnityEngine.Debug.Log("Ads: interstitial ad shown, watched");
+            return Future.Value(InterstitialShowResult.Success);
+        }
+
+        public Future<RewardedAdShowResult> ShowRewardedAd()
+        {
+            if (testNoAds)
+            {
+                UnityEngine.Debug.Log("Ads: no rewarded ad to show");
+                return Future.Value(RewardedAdShowResult.Failed);
+            }
+            UnityEngine.Debug.Log("Ads: rewarded ad shown, watched");
+            return Future.Value(RewardedAdShowResult.Success);
+        }
+    }
+}

@@ -1,0 +1,266 @@
+// Stand-in for CodeWriter.Async's Future<T> (plain replacement: a Future carrying a value).
+// Every zero-argument Then, Catch and WhenComplete is declared again here so that calls on a
+// Future<T> never fall back to the base overloads (which would not await returned futures or
+// would drop the value). See Future.cs for the chaining rules.
+using System;
+
+namespace CodeWriter.Async
+{
+    public class Future<T> : Future
+    {
+        private T m_result;
+
+        internal Future()
+        {
+        }
+
+        internal T result
+        {
+            get { return m_result; }
+        }
+
+        internal void SetResult(T value)
+        {
+            if (isDone)
+            {
+                return;
+            }
+            m_result = value;
+            Succeed();
+        }
+
+        // --- Then with the value ---
+
+        // Runs the action with the value; the value passes on.
+        public Future<T> Then(Action<T> action)
+        {
+            var next = new Future<T>();
+            OnDone(() => {
+                if (isFailed)
+                {
+                    next.Fail(error);
+                    return;
+                }
+                try
+                {
+                    action(m_result);
+                }
+                catch (Exception ex)
+                {
+                    next.Fail(ex);
+                    return;
+                }
+                next.SetResult(m_result);
+            });
+            return next;
+        }
+
+        public Future Then(Func<T, Future> func)
+        {
+            var next = new Future();
+            OnDone(() => {
+                if (isFailed)
+                {
+                    next.Fail(error);
+                    return;
+                }
+                Future inner;
+                try
+                {
+                    inner = func(m_result);
+                }
+                catch (Exception ex)
+                {
+                    next.Fail(ex);
+                    return;
+                }
+                Follow(inner, next);
+            });
+            return next;
+        }
+
+        public Future<TNext> Then<TNext>(Func<T, Future<TNext>> func)
+        {
+            var next = new Future<TNext>();
+            OnDone(() => {
+                if (isFailed)
+                {
+                    next.Fail(error);
+                    return;
+                }
+                Future<TNext> inner;
+                try
+                {
+                    inner = func(m_result);
+                }
+                catch (Exception ex)
+                {
+                    next.Fail(ex);
+                    return;
+                }
+                Future<TNext>.Follow(inner, next);
+            });
+            return next;
+        }
+
+        // --- zero-argument Then, re-declared ---
+
+        // Runs the action; the value passes on.
+        public new Future<T> Then(Action action)
+        {
+            return Then((T value) => action());
+        }
+
+        public new Future Then(Func<Future> func)
+        {
+            return Then((T value) => func());
+        }
+
+        public new Future<TNext> Then<TNext>(Func<Future<TNext>> func)
+        {
+            return Then<TNext>((T value) => func());
+        }
+
+        // --- failures ---
+
+        // A handled failure gives default(T).
+        public new Future<T> Catch<TEx>(Action<TEx> handler, Func<TEx, bool> filter = null) where TEx : Exception
+        {
+            var next = new Future<T>();
+            OnDone(() => {
+                TEx ex;
+                if (!Matches(filter, out ex))
+                {
+                    PassOn(next);
+                    return;
+                }
+                try
+                {
+                    handler(ex);
+                }
+                catch (Exception thrown)
+                {
+                    next.Fail(thrown);
+                    return;
+                }
+                next.SetResult(default(T));
+            });
+            return next;
+        }
+
+        public Future<T> Catch<TEx>(Func<TEx, Future<T>> handler, Func<TEx, bool> filter = null) where TEx : Exception
+        {
+            var next = new Future<T>();
+            OnDone(() => {
+                TEx ex;
+                if (!Matches(filter, out ex))
+                {
+                    PassOn(next);
+                    return;
+                }
+                Future<T> inner;
+                try
+                {
+                    inner = handler(ex);
+                }
+                catch (Exception thrown)
+                {
+                    next.Fail(thrown);
+                    return;
+                }
+                Follow(inner, next);
+            });
+            return next;
+        }
+
+        public new Future<T> WhenComplete(Action action)
+        {
+            var next = new Future<T>();
+            OnDone(() => {
+                try
+                {
+                    action();
+                }
+                catch (Exception ex)
+                {
+                    next.Fail(ex);
+                    return;
+                }
+                PassOn(next);
+            });
+            return next;
+        }
+
+        // Mirrors this future if it ends within the given seconds (unscaled time); otherwise the
+        // result follows onTimeout(), and a later end of this future is ignored.
+        public Future<T> Timeout(float seconds, Func<Future<T>> onTimeout)
+        {
+            var next = new Future<T>();
+            var settled = false;
+            Timer timer = null;
+            timer = Timer.Delayed(seconds, () => {
+                if (settled)
+                {
+                    return;
+                }
+                settled = true;
+                Future<T> inner;
+                try
+                {
+                    inner = onTimeout != null ? onTimeout() : null;
+                }
+                catch (Exception ex)
+                {
+                    next.Fail(ex);
+                    return;
+                }
+                if (inner == null)
+                {
+                    next.Fail(new TimeoutException());
+                    return;
+                }
+                Follow(inner, next);
+            });
+            OnDone(() => {
+                if (settled)
+                {
+                    return;
+                }
+                settled = true;
+                timer.Dispose();
+                PassOn(next);
+            });
+            return next;
+        }
+
+        // --- internals ---
+
+        internal override void PassOn(Future next)
+        {
+            if (isFailed)
+            {
+                next.Fail(error);
+                return;
+            }
+            var typed = next as Future<T>;
+            if (typed != null)
+            {
+                typed.SetResult(m_result);
+            }
+            else
+            {
+                next.Succeed();
+            }
+        }
+
+        internal static void Follow(Future<T> inner, Future<T> next)
+        {
+            if (inner == null)
+            {
+                next.SetResult(default(T));
+                return;
+            }
+            inner.OnDone(() => inner.PassOn(next));
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Boots the game as a person does: the player program, its commands on standard input,
+    // its own data folder.
+    public sealed class PlayerRun
+    {
+        public readonly string dataPath = Path.Combine(Path.GetTempPath(), "knife-test-" + Guid.NewGuid().ToString("N"));
+
+        public PlayerRun()
+        {
+            Directory.CreateDirectory(dataPath);
+        }
+
+        public string Play(params string[] commands)
+        {
+            var start = new ProcessStartInfo("dotnet", "\"" + typeof(Player.Program).Assembly.Location + "\"") {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false,
+                WorkingDirectory = dataPath
+            };
+            start.Environment["GAME_DATA_PATH"] = dataPath;
+            using (var process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                foreach (var command in commands)
+                    process.StandardInput.WriteLine(command);
+                process.StandardInput.Close();
+                var output = process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(120000), "the player did not stop");
+                Assert.Equal(0, process.ExitCode);
+                return output + error.Result;
+            }
+        }
+
+        // The screen printed after the last command.
+        public static string LastScreen(string output)
+        {
+            var at = output.LastIndexOf("\n> ", StringComparison.Ordinal);
+            return at < 0 ? output : output.Substring(at);
+        }
+    }
+}
