@@ -116,17 +116,27 @@ namespace Player
             return float.Parse(text, CultureInfo.InvariantCulture);
         }
 
-        // The last match in scene order, so an overlay wins over the screen below it.
+        // The last match in scene order, so an overlay wins over the screen below it; "NAME N" takes
+        // the N-th match (from 1) instead, for lists of cells with the same buttons.
         private static T Find<T>(string name) where T : Component
         {
-            T found = null;
+            var matches = new List<T>();
+            var words = name.Split(' ');
+            int index;
+            if (words.Length == 2 && int.TryParse(words[1], out index))
+                name = words[0];
+            else
+                index = 0;
             foreach (var go in Visible())
             {
                 var path = Path(go);
-                if (go.name == name || path.EndsWith("/" + name))
-                    found = go.GetComponent<T>() ?? found;
+                var component = go.GetComponent<T>();
+                if (component != null && (go.name == name || path.EndsWith("/" + name)))
+                    matches.Add(component);
             }
-            return found;
+            if (index > 0)
+                return index <= matches.Count ? matches[index - 1] : null;
+            return matches.Count > 0 ? matches[matches.Count - 1] : null;
         }
 
         private static string Path(GameObject go)

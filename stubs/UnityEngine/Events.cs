@@ -1,7 +1,11 @@
 // Stand-in for the engine's UnityEngine.Events (plain replacement): UnityEvent and UnityEvent<T0>
-// with runtime listeners only; a copied or loaded event starts without listeners.
+// with runtime listeners, and the listeners a prefab sets (m_PersistentCalls: a component of a target
+// object and a property or one-argument method, given the event's argument or a fixed one). A copied
+// or loaded event starts without runtime listeners.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -10,9 +14,49 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
+    public class PersistentCall
+    {
+        public GameObject target;
+        public string component;
+        public string method;
+        public string argument;
+
+        internal void Invoke(object arg, bool hasArg)
+        {
+            if (target == null)
+                return;
+            foreach (var c in target.m_components)
+            {
+                var type = c.GetType();
+                if (type.Name != component && type.FullName != component)
+                    continue;
+                var property = type.GetProperty(method, BindingFlags.Public | BindingFlags.Instance);
+                var parameter = property != null ? property.PropertyType : null;
+                MethodInfo call = null;
+                if (property == null)
+                {
+                    foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
+                        if (m.Name == method && m.GetParameters().Length == 1)
+                            call = m;
+                    if (call == null)
+                        return;
+                    parameter = call.GetParameters()[0].ParameterType;
+                }
+                var value = hasArg ? arg : Convert.ChangeType(argument, parameter, CultureInfo.InvariantCulture);
+                if (property != null)
+                    property.SetValue(c, value);
+                else
+                    call.Invoke(c, new[] { value });
+                return;
+            }
+        }
+    }
+
+    [Serializable]
     public class UnityEvent
     {
         private readonly List<UnityAction> m_calls = new List<UnityAction>();
+        [SerializeField] private PersistentCall[] m_PersistentCalls;
 
         public void AddListener(UnityAction call)
         {
@@ -34,6 +78,9 @@ namespace UnityEngine.Events
         {
             foreach (var call in m_calls.ToArray())
                 call();
+            if (m_PersistentCalls != null)
+                foreach (var call in m_PersistentCalls)
+                    call.Invoke(null, false);
         }
     }
 
@@ -41,6 +88,7 @@ namespace UnityEngine.Events
     public class UnityEvent<T0>
     {
         private readonly List<UnityAction<T0>> m_calls = new List<UnityAction<T0>>();
+        [SerializeField] private PersistentCall[] m_PersistentCalls;
 
         public void AddListener(UnityAction<T0> call)
         {
@@ -61,6 +109,9 @@ namespace UnityEngine.Events
         {
             foreach (var call in m_calls.ToArray())
                 call(arg0);
+            if (m_PersistentCalls != null)
+                foreach (var call in m_PersistentCalls)
+                    call.Invoke(arg0, true);
         }
     }
 }
