@@ -147,6 +147,7 @@ namespace Player
             return path;
         }
 
+        // Active objects not faded out by a CanvasGroup, in scene order.
         private static IEnumerable<GameObject> Visible()
         {
             var stack = new List<Transform>();
@@ -158,7 +159,8 @@ namespace Player
 
         private static void Walk(Transform t, List<Transform> into)
         {
-            if (!t.gameObject.activeSelf)
+            var group = t.gameObject.GetComponent<CanvasGroup>();
+            if (!t.gameObject.activeSelf || (group != null && group.alpha <= 0f))
                 return;
             into.Add(t);
             for (var i = 0; i < t.childCount; i++)

@@ -131,7 +131,7 @@ namespace UnityEngine
         }
 
         // Awake and OnEnable are sent at creation, as the engine does.
-        public static ScriptableObject CreateInstance(Type type)
+        internal static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             Serializer.EnsureDefaults(so, 0);

@@ -1,6 +1,6 @@
 // Stand-in for the engine's UnityEngine.Events (plain replacement): UnityEvent and UnityEvent<T0>
 // with runtime listeners, and the listeners a prefab sets (m_PersistentCalls: a component of a target
-// object and a property or one-argument method, given the event's argument or a fixed one). A copied
+// object and a property or method, given the event's argument, a fixed one or none). A copied
 // or loaded event starts without runtime listeners.
 using System;
 using System.Collections.Generic;
@@ -36,10 +36,15 @@ namespace UnityEngine.Events
                 if (property == null)
                 {
                     foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance))
-                        if (m.Name == method && m.GetParameters().Length == 1)
+                        if (m.Name == method && m.GetParameters().Length == (hasArg || !string.IsNullOrEmpty(argument) ? 1 : 0))
                             call = m;
                     if (call == null)
                         return;
+                    if (call.GetParameters().Length == 0)
+                    {
+                        call.Invoke(c, null);
+                        return;
+                    }
                     parameter = call.GetParameters()[0].ParameterType;
                 }
                 var value = hasArg ? arg : Convert.ChangeType(argument, parameter, CultureInfo.InvariantCulture);

@@ -93,7 +93,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle)
         {
-            m_LocalRotation = m_LocalRotation * Quaternion.AngleAxis(angle, axis);
+            m_LocalRotation = (m_LocalRotation * Quaternion.AngleAxis(angle, axis)).Normalized();
         }
 
         internal Vector3 TransformPoint(Vector3 point)
@@ -253,7 +253,7 @@ namespace UnityEngine
                 return Vector2.zero;
             }
             var size = p.RectSize;
-            parentMin = -Vector2.Scale(p.m_Pivot, size);
+            parentMin = Vector2.Scale(p.m_Pivot, size) * -1f;
             return size;
         }
 
@@ -290,7 +290,7 @@ namespace UnityEngine
                 return;
             }
             var size = RectSize;
-            var min = -Vector2.Scale(m_Pivot, size);
+            var min = Vector2.Scale(m_Pivot, size) * -1f;
             var max = min + size;
             fourCorners[0] = TransformPoint(new Vector3(min.x, min.y, 0f));
             fourCorners[1] = TransformPoint(new Vector3(min.x, max.y, 0f));

@@ -13,6 +13,9 @@ namespace Game.Tests
     {
         public readonly string dataPath = Path.Combine(Path.GetTempPath(), "knife-test-" + Guid.NewGuid().ToString("N"));
 
+        // The player program started (a test may start a copy with its own Resources).
+        public string program = typeof(Player.Program).Assembly.Location;
+
         public PlayerRun()
         {
             Directory.CreateDirectory(dataPath);
@@ -20,7 +23,7 @@ namespace Game.Tests
 
         public string Play(params string[] commands)
         {
-            var start = new ProcessStartInfo("dotnet", "\"" + typeof(Player.Program).Assembly.Location + "\"") {
+            var start = new ProcessStartInfo("dotnet", "\"" + program + "\"") {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,

@@ -434,12 +434,11 @@ namespace Assets.game.scenes.game
         }
 
         /// <summary>
-        /// This clears the flip count and the perfect combo for the throw that is about to start.
+        /// This clears the flip count for the throw that is about to start.
         /// </summary>
         protected virtual void BeforeThrow()
         {
             m_currentThrowFlips = 0;
-            m_comboPerfectFlip = 0;
         }
 
         protected virtual void OnGamePlaying()
@@ -536,9 +535,10 @@ namespace Assets.game.scenes.game
                 m_gameView.OnSoClose();
             }
 
-            // A failed throw resets the score-step sequence, so the next step popup starts from 0
-            // again.
+            // A failed throw resets the score-step sequence and the perfect combo, so the next
+            // step popup starts from 0 again.
             m_scoreStep = 0;
+            m_comboPerfectFlip = 0;
             m_gameView.OnFailFlip();
             m_backgroundView.OnGrounded(false, false);
         }
@@ -555,8 +555,8 @@ namespace Assets.game.scenes.game
 
             if (isPerfect)
             {
-                // The perfect combo keeps growing over consecutive perfect landings within a
-                // throw, and a normal success resets it to 0.
+                // The perfect combo keeps growing over consecutive perfect landings, and a normal
+                // success resets it to 0.
                 m_comboPerfectFlip++;
                 m_gameView.OnPerfectFlip(m_currentThrowFlips, m_comboPerfectFlip);
                 Audio.GetPlayer(Defines.Audio.PERFECT_FLIP).Play();

@@ -9,7 +9,7 @@
 //   authGooglePlay {token}                        -> {userId}; signs in (one user per token)
 //   getUserDataHash                               -> {hash} ({} before any upload)
 //   getUserData                                   -> {hash, data, best, gold, tickets} as uploaded
-//   setUserData {best, gold, tickets, data, hash} -> {hash}; stores the fields
+//   setUserData {best, gold, tickets, data, hash} -> {hash}; replaces the stored fields
 // A call before sign-in, an empty token or an unknown method fails with
 // ServerConnectionException. The api URL and crypt key are kept but not used.
 using System;
@@ -130,6 +130,10 @@ namespace CodeWriter.Server
                         if (args.HasField(field))
                         {
                             current.AddField(field, args[field]);
+                        }
+                        else
+                        {
+                            current.RemoveField(field);
                         }
                     }
                     WriteFile(db);

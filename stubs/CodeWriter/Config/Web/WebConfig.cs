@@ -87,7 +87,8 @@ namespace CodeWriter.Config.Web
             }
 
             var completer = new Completer<bool>();
-            Fetch(m_versionUrl, body => {
+            Fetch(m_versionUrl, body =>
+            {
                 var update = false;
                 if (body != null)
                 {
@@ -121,7 +122,8 @@ namespace CodeWriter.Config.Web
             }
 
             var completer = new Completer();
-            Fetch(m_configUrl, body => {
+            Fetch(m_configUrl, body =>
+            {
                 if (body != null)
                 {
                     try
@@ -176,7 +178,7 @@ namespace CodeWriter.Config.Web
         }
 
         // GETs the URL off the main thread and hands the decoded body (null on any failure) to
-        // done on the main thread, from the engine's frame update.
+        // done on the main thread, from the next engine frame update.
         private void Fetch(string url, Action<string> done)
         {
             Task<string> task;
@@ -199,11 +201,11 @@ namespace CodeWriter.Config.Web
             }
 
             Action poll = null;
-            poll = () => {
-                if (!task.IsCompleted)
-                {
-                    return;
-                }
+            poll = () =>
+            {
+                // The host runs frames faster than real time, so the next frame waits for the
+                // answer (at most the timeout): it always comes at the same game time.
+                ((IAsyncResult)task).AsyncWaitHandle.WaitOne();
                 EngineHost.frameUpdate -= poll;
 
                 string body = null;

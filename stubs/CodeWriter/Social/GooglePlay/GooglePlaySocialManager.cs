@@ -14,10 +14,16 @@ namespace CodeWriter.Social.GooglePlay
             m_playerId = settings != null && !string.IsNullOrEmpty(settings.playerId) ? settings.playerId : "local_player";
         }
 
+        // Signs in on the next frame, as the platform's sign-in answers later, never within the call.
         public Future Authenticate()
         {
-            m_authenticated = true;
-            return Future.Value();
+            var signedIn = new Completer();
+            Timer.Run(() =>
+            {
+                m_authenticated = true;
+                signedIn.Complete();
+            });
+            return signedIn.future;
         }
 
         public Future<string> GetToken()

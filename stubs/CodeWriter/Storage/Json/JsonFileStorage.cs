@@ -1,7 +1,7 @@
 // Stand-in for the framework's CodeWriter.Storage.Json.JsonFileStorage (plain replacement): all
 // values in one JSON object, kept in memory and written to one file on Save. The file holds the
 // JSON text XORed with the crypt key, as Base64 (a file that starts with '{' is read as plain
-// JSON). A missing or unreadable file starts empty.
+// JSON). A missing or unreadable file starts empty. A null value reads as the default number.
 using System;
 using System.Globalization;
 using System.IO;
@@ -34,7 +34,7 @@ namespace CodeWriter.Storage.Json
 
         public int GetInt(string key, int defaultValue)
         {
-            if (!m_data.HasField(key))
+            if (m_data[key] == null)
             {
                 return defaultValue;
             }
@@ -55,7 +55,7 @@ namespace CodeWriter.Storage.Json
 
         public float GetFloat(string key, float defaultValue)
         {
-            if (!m_data.HasField(key))
+            if (m_data[key] == null)
             {
                 return defaultValue;
             }
