@@ -29,6 +29,11 @@ namespace Game.Tests
 {
     public class RouletteTests
     {
+        // The first-play tutorial to its first success, then a miss and back to the menu: the
+        // first daily bonus is granted by it.
+        private static readonly string[] Tutorial = ("click Play|wait 1|press 540 900|wait 0.75|release 540 900|wait 3"
+            + "|press 540 900|wait 0.2|release 540 900|wait 4|click Menu|wait 1").Split('|');
+
         // --- through the player ---
 
         [Fact]
@@ -71,7 +76,7 @@ namespace Game.Tests
         public void RewardPopupShowsTheAwardAndGrabClosesIt()
         {
             var run = new PlayerRun();
-            var output = run.Play("wait 3", "click Bonus", "wait 1", "show", "click Grab", "wait 1", "show");
+            var output = run.Play(new[] { "wait 3" }.Concat(Tutorial).Concat(new[] { "click Bonus", "wait 1", "show", "click Grab", "wait 1", "show" }).ToArray());
             var popup = output.Split("\n> ").First(p => p.StartsWith("show"));
             Assert.Contains("text: Your award", popup);
             Assert.Contains("text: +100", popup);
@@ -79,15 +84,18 @@ namespace Game.Tests
             var after = PlayerRun.LastScreen(output);
             Assert.DoesNotContain("Your award", after);
             Assert.Contains("button: Roulette", after);
-            Assert.Contains("text: 350", after);
+            Assert.Contains("text: 352", after);
         }
 
         [Fact]
         public void DailyBonusIsClaimedOnceThenCountsDownAcrossStarts()
         {
             var run = new PlayerRun();
-            var output = run.Play("wait 3", "show", "click Bonus", "wait 1", "click Grab", "wait 1", "show");
-            Assert.Contains("button: Bonus\n", output.Split("\n> ").First(p => p.StartsWith("show")));
+            var output = run.Play(new[] { "wait 3", "show" }.Concat(Tutorial).Concat(new[] { "show", "click Bonus", "wait 1", "click Grab", "wait 1", "show" }).ToArray());
+            var shows = output.Split("\n> ").Where(p => p.StartsWith("show")).ToArray();
+            Assert.Contains("button: Bonus (disabled)", shows[0]);
+            Assert.Matches("text: 4 min [0-9]+ s", shows[0]);
+            Assert.Contains("button: Bonus\n", shows[1]);
             var after = PlayerRun.LastScreen(output);
             Assert.Contains("button: Bonus (disabled)", after);
             Assert.Matches("text: 1 min [0-9]+ s", after);
@@ -95,7 +103,7 @@ namespace Game.Tests
             var next = PlayerRun.LastScreen(run.Play("wait 3", "show"));
             Assert.Contains("button: Bonus (disabled)", next);
             Assert.Matches("text: 1 min [0-9]+ s", next);
-            Assert.Contains("text: 350", next);
+            Assert.Contains("text: 352", next);
         }
 
         [Fact]
