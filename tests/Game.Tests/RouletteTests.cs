@@ -73,30 +73,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RewardPopupShowsTheAwardAndGrabClosesIt()
+        public void DailyBonusIsGrantedByTheTutorialGrabbedThroughTheRewardPopupThenCountsDown()
         {
             var run = new PlayerRun();
-            var output = run.Play(new[] { "wait 3" }.Concat(Tutorial).Concat(new[] { "click Bonus", "wait 1", "show", "click Grab", "wait 1", "show" }).ToArray());
-            var popup = output.Split("\n> ").First(p => p.StartsWith("show"));
-            Assert.Contains("text: Your award", popup);
-            Assert.Contains("text: +100", popup);
-            Assert.Contains("button: Grab", popup);
-            var after = PlayerRun.LastScreen(output);
-            Assert.DoesNotContain("Your award", after);
-            Assert.Contains("button: Roulette", after);
-            Assert.Contains("text: 352", after);
-        }
-
-        [Fact]
-        public void DailyBonusIsClaimedOnceThenCountsDownAcrossStarts()
-        {
-            var run = new PlayerRun();
-            var output = run.Play(new[] { "wait 3", "show" }.Concat(Tutorial).Concat(new[] { "show", "click Bonus", "wait 1", "click Grab", "wait 1", "show" }).ToArray());
+            var output = run.Play(new[] { "wait 3", "show" }.Concat(Tutorial).Concat(new[] { "show", "click Bonus", "wait 1", "show", "click Grab", "wait 1", "show" }).ToArray());
             var shows = output.Split("\n> ").Where(p => p.StartsWith("show")).ToArray();
             Assert.Contains("button: Bonus (disabled)", shows[0]);
             Assert.Matches("text: 4 min [0-9]+ s", shows[0]);
             Assert.Contains("button: Bonus\n", shows[1]);
+            Assert.Contains("text: Your award\n  text: +100\n  button: Grab", shows[2]);
             var after = PlayerRun.LastScreen(output);
+            Assert.DoesNotContain("Your award", after);
+            Assert.Contains("text: 352", after);
             Assert.Contains("button: Bonus (disabled)", after);
             Assert.Matches("text: 1 min [0-9]+ s", after);
 
