@@ -29,7 +29,7 @@ namespace OEPFramework
 
         public static RawNode Parse(string json)
         {
-            return new RawNode(CodeWriter.Serialization.Json.JsonTree.Parse(json));
+            return new RawNode(CodeWriter.Serialization.Json.JsonTree.Parse(json, false));
         }
 
         // The object's fields (this node's first, then those only the fallbacks have).
@@ -117,67 +117,48 @@ namespace OEPFramework
 
         public int GetInt(string key, int defaultValue = 0)
         {
-            object value;
-            if (!TryGet(key, out value))
-            {
-                return defaultValue;
-            }
-            int result;
-            return ToInt(value, out result) ? result : defaultValue;
+            return Get(key, defaultValue, ToInt);
         }
 
         public float GetFloat(string key, float defaultValue = 0f)
         {
-            object value;
-            if (!TryGet(key, out value))
-            {
-                return defaultValue;
-            }
-            float result;
-            return ToFloat(value, out result) ? result : defaultValue;
+            return Get(key, defaultValue, ToFloat);
         }
 
         public string GetString(string key, string defaultValue = null)
         {
-            object value;
-            if (!TryGet(key, out value) || value == null)
-            {
-                return defaultValue;
-            }
-            if (value is string s)
-            {
-                return s;
-            }
-            if (value is bool b)
-            {
-                return b ? "true" : "false";
-            }
-            if (value is IFormattable f)
-            {
-                return f.ToString(null, CultureInfo.InvariantCulture);
-            }
-            return defaultValue;
+            return Get(key, defaultValue, ToText);
         }
 
         // The array's items as ints; null when the key is absent or not an array.
         public int[] GetIntArray(string key)
         {
-            object value;
-            var list = TryGet(key, out value) ? value as List<object> : null;
-            if (list == null)
-            {
-                return null;
-            }
-            var result = new int[list.Count];
-            for (var i = 0; i < list.Count; i++)
-            {
-                ToInt(list[i], out result[i]);
-            }
-            return result;
+            return GetArray(key, item => {
+                int result;
+                ToInt(item, out result);
+                return result;
+            });
         }
 
         // The array's items as strings; null when the key is absent or not an array.
         public string[] GetStringArray(string key)
+        {
+            return GetArray(key, item => item == null ? null
+                : item is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture)
+                : item.ToString());
+        }
+
+        private delegate bool TryConvert<T>(object value, out T result);
+
+        // The key's value converted; defaultValue when the key is absent or does not convert.
+        private T Get<T>(string key, T defaultValue, TryConvert<T> convert)
+        {
+            object value;
+            T result;
+            return TryGet(key, out value) && convert(value, out result) ? result : defaultValue;
+        }
+
+        private T[] GetArray<T>(string key, Func<object, T> convert)
         {
             object value;
             var list = TryGet(key, out value) ? value as List<object> : null;
@@ -185,13 +166,10 @@ namespace OEPFramework
             {
                 return null;
             }
-            var result = new string[list.Count];
+            var result = new T[list.Count];
             for (var i = 0; i < list.Count; i++)
             {
-                var item = list[i];
-                result[i] = item == null ? null
-                    : item is IFormattable f ? f.ToString(null, CultureInfo.InvariantCulture)
-                    : item.ToString();
+                result[i] = convert(list[i]);
             }
             return result;
         }
@@ -269,6 +247,25 @@ namespace OEPFramework
                     return true;
                 case string s:
                     return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out result);
+                default:
+                    return false;
+            }
+        }
+
+        private static bool ToText(object value, out string result)
+        {
+            result = null;
+            switch (value)
+            {
+                case string s:
+                    result = s;
+                    return true;
+                case bool b:
+                    result = b ? "true" : "false";
+                    return true;
+                case IFormattable f:
+                    result = f.ToString(null, CultureInfo.InvariantCulture);
+                    return true;
                 default:
                     return false;
             }

@@ -2,6 +2,7 @@
 // UnityException (plain replacement): the data folder comes from GAME_DATA_PATH, PlayerPrefs
 // live in a JSON file there, logs go to standard error.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
@@ -132,46 +133,51 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue)
         {
-            string value;
-            return Current.Strings.TryGetValue(key, out value) ? value : defaultValue;
+            return Get(Current.Strings, key, defaultValue);
         }
 
         public static void SetString(string key, string value)
         {
-            var d = Current;
-            d.Ints.Remove(key);
-            d.Floats.Remove(key);
-            d.Strings[key] = value ?? string.Empty;
-            Save();
+            Set(d => d.Strings, key, value ?? string.Empty);
         }
 
         public static int GetInt(string key, int defaultValue)
         {
-            int value;
-            return Current.Ints.TryGetValue(key, out value) ? value : defaultValue;
+            return Get(Current.Ints, key, defaultValue);
         }
 
         public static void SetInt(string key, int value)
         {
-            var d = Current;
-            d.Floats.Remove(key);
-            d.Strings.Remove(key);
-            d.Ints[key] = value;
-            Save();
+            Set(d => d.Ints, key, value);
         }
 
         public static float GetFloat(string key, float defaultValue)
         {
-            float value;
-            return Current.Floats.TryGetValue(key, out value) ? value : defaultValue;
+            return Get(Current.Floats, key, defaultValue);
         }
 
         public static void SetFloat(string key, float value)
         {
+            Set(d => d.Floats, key, value);
+        }
+
+        private static T Get<T>(Dictionary<string, T> table, string key, T defaultValue)
+        {
+            T value;
+            return table.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        // A key has one type: setting it in one table removes it from the others.
+        private static void Set<T>(Func<Data, Dictionary<string, T>> table, string key, T value)
+        {
             var d = Current;
-            d.Ints.Remove(key);
-            d.Strings.Remove(key);
-            d.Floats[key] = value;
+            var target = table(d);
+            foreach (var other in new IDictionary[] { d.Ints, d.Floats, d.Strings })
+            {
+                if (other != target)
+                    other.Remove(key);
+            }
+            target[key] = value;
             Save();
         }
 

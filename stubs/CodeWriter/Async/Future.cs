@@ -73,69 +73,25 @@ namespace CodeWriter.Async
 
         public static Future Run(Action action)
         {
-            var future = new Future();
-            try
-            {
+            return Settle(new Future(), () => {
                 action();
-            }
-            catch (Exception ex)
-            {
-                future.Fail(ex);
-                return future;
-            }
-            future.Succeed();
-            return future;
+                return null;
+            });
         }
 
         public static Future<T> Run<T>(Func<T> func)
         {
-            var future = new Future<T>();
-            T result;
-            try
-            {
-                result = func();
-            }
-            catch (Exception ex)
-            {
-                future.Fail(ex);
-                return future;
-            }
-            future.SetResult(result);
-            return future;
+            return Settle(new Future<T>(), () => Value(func()));
         }
 
         public static Future Run(Func<Future> func)
         {
-            var future = new Future();
-            Future inner;
-            try
-            {
-                inner = func();
-            }
-            catch (Exception ex)
-            {
-                future.Fail(ex);
-                return future;
-            }
-            Follow(inner, future);
-            return future;
+            return Settle(new Future(), func);
         }
 
         public static Future<T> Run<T>(Func<Future<T>> func)
         {
-            var future = new Future<T>();
-            Future<T> inner;
-            try
-            {
-                inner = func();
-            }
-            catch (Exception ex)
-            {
-                future.Fail(ex);
-                return future;
-            }
-            Future<T>.Follow(inner, future);
-            return future;
+            return Settle(new Future<T>(), func);
         }
 
         // Same as Run(Action): the action runs now, on the calling (main) thread.
@@ -162,146 +118,66 @@ namespace CodeWriter.Async
 
         public Future Then(Action action)
         {
-            var next = new Future();
-            OnDone(() => {
-                if (m_state == State.Failed)
-                {
-                    next.Fail(m_error);
-                    return;
-                }
-                try
-                {
-                    action();
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                next.Succeed();
+            return Continue(new Future(), Succeeded, () => {
+                action();
+                return null;
             });
-            return next;
         }
 
         public Future Then(Func<Future> func)
         {
-            var next = new Future();
-            OnDone(() => {
-                if (m_state == State.Failed)
-                {
-                    next.Fail(m_error);
-                    return;
-                }
-                Future inner;
-                try
-                {
-                    inner = func();
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                Follow(inner, next);
-            });
-            return next;
+            return Continue(new Future(), Succeeded, func);
         }
 
         public Future<TNext> Then<TNext>(Func<Future<TNext>> func)
         {
-            var next = new Future<TNext>();
-            OnDone(() => {
-                if (m_state == State.Failed)
-                {
-                    next.Fail(m_error);
-                    return;
-                }
-                Future<TNext> inner;
-                try
-                {
-                    inner = func();
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                Future<TNext>.Follow(inner, next);
-            });
-            return next;
+            return Continue(new Future<TNext>(), Succeeded, func);
         }
 
         public Future Catch<TEx>(Action<TEx> handler, Func<TEx, bool> filter = null) where TEx : Exception
         {
-            var next = new Future();
-            OnDone(() => {
-                TEx ex;
-                if (!Matches(filter, out ex))
-                {
-                    PassOn(next);
-                    return;
-                }
-                try
-                {
-                    handler(ex);
-                }
-                catch (Exception thrown)
-                {
-                    next.Fail(thrown);
-                    return;
-                }
-                next.Succeed();
-            });
-            return next;
+            return CatchInto(new Future(), Recovering(handler), filter);
         }
 
         public Future Catch<TEx>(Func<TEx, Future> handler, Func<TEx, bool> filter = null) where TEx : Exception
         {
-            var next = new Future();
-            OnDone(() => {
-                TEx ex;
-                if (!Matches(filter, out ex))
-                {
-                    PassOn(next);
-                    return;
-                }
-                Future inner;
-                try
-                {
-                    inner = handler(ex);
-                }
-                catch (Exception thrown)
-                {
-                    next.Fail(thrown);
-                    return;
-                }
-                Follow(inner, next);
-            });
-            return next;
+            return CatchInto(new Future(), handler, filter);
         }
 
         public Future WhenComplete(Action action)
         {
-            var next = new Future();
-            OnDone(() => {
-                try
-                {
-                    action();
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                PassOn(next);
-            });
-            return next;
+            return WhenCompleteInto(new Future(), action);
         }
 
         // --- internals ---
 
+        // The bodies of Catch and WhenComplete (also for Future<T>), ending the given next.
+        internal TNext CatchInto<TNext, TEx>(TNext next, Func<TEx, Future> handler, Func<TEx, bool> filter)
+            where TNext : Future where TEx : Exception
+        {
+            TEx ex = null;
+            return Continue(next, () => Matches(filter, out ex), () => handler(ex));
+        }
+
+        internal TNext WhenCompleteInto<TNext>(TNext next, Action action) where TNext : Future
+        {
+            return Continue(next, Always, () => {
+                action();
+                return this;
+            });
+        }
+
+        // A Catch handler that recovers with success (default(T) for a Future<T>).
+        internal static Func<TEx, Future> Recovering<TEx>(Action<TEx> handler)
+        {
+            return ex => {
+                handler(ex);
+                return null;
+            };
+        }
+
         // True when this future failed with a TEx that passes the filter.
-        internal bool Matches<TEx>(Func<TEx, bool> filter, out TEx ex) where TEx : Exception
+        private bool Matches<TEx>(Func<TEx, bool> filter, out TEx ex) where TEx : Exception
         {
             ex = m_state == State.Failed ? m_error as TEx : null;
             if (ex == null)
@@ -309,6 +185,52 @@ namespace CodeWriter.Async
                 return false;
             }
             return filter == null || filter(ex);
+        }
+
+        // Conditions for Continue.
+        internal bool Succeeded()
+        {
+            return m_state == State.Succeeded;
+        }
+
+        private static bool Always()
+        {
+            return true;
+        }
+
+        // Once this future ends: when handles() says so, Settle(next, step); otherwise this outcome
+        // passes on to next.
+        internal TNext Continue<TNext>(TNext next, Func<bool> handles, Func<Future> step) where TNext : Future
+        {
+            OnDone(() => {
+                if (handles())
+                {
+                    Settle(next, step);
+                }
+                else
+                {
+                    PassOn(next);
+                }
+            });
+            return next;
+        }
+
+        // Runs step now; next then ends the way the future step returns ends (null: success,
+        // this future: its own outcome), or fails with the exception step throws.
+        private static TNext Settle<TNext>(TNext next, Func<Future> step) where TNext : Future
+        {
+            Future inner;
+            try
+            {
+                inner = step();
+            }
+            catch (Exception ex)
+            {
+                next.Fail(ex);
+                return next;
+            }
+            Follow(inner, next);
+            return next;
         }
 
         // Ends next the way this future ended (value included, see Future<T>).
@@ -324,7 +246,8 @@ namespace CodeWriter.Async
             }
         }
 
-        // Makes next end the way inner ends; a null inner counts as success.
+        // Makes next end the way inner ends; a null inner counts as success (a Future<T> gets
+        // default(T)).
         internal static void Follow(Future inner, Future next)
         {
             if (inner == null)

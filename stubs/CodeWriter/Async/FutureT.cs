@@ -14,11 +14,6 @@ namespace CodeWriter.Async
         {
         }
 
-        internal T result
-        {
-            get { return m_result; }
-        }
-
         internal void SetResult(T value)
         {
             if (isDone)
@@ -34,73 +29,20 @@ namespace CodeWriter.Async
         // Runs the action with the value; the value passes on.
         public Future<T> Then(Action<T> action)
         {
-            var next = new Future<T>();
-            OnDone(() => {
-                if (isFailed)
-                {
-                    next.Fail(error);
-                    return;
-                }
-                try
-                {
-                    action(m_result);
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                next.SetResult(m_result);
+            return Continue(new Future<T>(), Succeeded, () => {
+                action(m_result);
+                return this;
             });
-            return next;
         }
 
         public Future Then(Func<T, Future> func)
         {
-            var next = new Future();
-            OnDone(() => {
-                if (isFailed)
-                {
-                    next.Fail(error);
-                    return;
-                }
-                Future inner;
-                try
-                {
-                    inner = func(m_result);
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                Follow(inner, next);
-            });
-            return next;
+            return Continue(new Future(), Succeeded, () => func(m_result));
         }
 
         public Future<TNext> Then<TNext>(Func<T, Future<TNext>> func)
         {
-            var next = new Future<TNext>();
-            OnDone(() => {
-                if (isFailed)
-                {
-                    next.Fail(error);
-                    return;
-                }
-                Future<TNext> inner;
-                try
-                {
-                    inner = func(m_result);
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                Future<TNext>.Follow(inner, next);
-            });
-            return next;
+            return Continue(new Future<TNext>(), Succeeded, () => func(m_result));
         }
 
         // --- zero-argument Then, re-declared ---
@@ -126,69 +68,17 @@ namespace CodeWriter.Async
         // A handled failure gives default(T).
         public new Future<T> Catch<TEx>(Action<TEx> handler, Func<TEx, bool> filter = null) where TEx : Exception
         {
-            var next = new Future<T>();
-            OnDone(() => {
-                TEx ex;
-                if (!Matches(filter, out ex))
-                {
-                    PassOn(next);
-                    return;
-                }
-                try
-                {
-                    handler(ex);
-                }
-                catch (Exception thrown)
-                {
-                    next.Fail(thrown);
-                    return;
-                }
-                next.SetResult(default(T));
-            });
-            return next;
+            return CatchInto(new Future<T>(), Recovering(handler), filter);
         }
 
         public Future<T> Catch<TEx>(Func<TEx, Future<T>> handler, Func<TEx, bool> filter = null) where TEx : Exception
         {
-            var next = new Future<T>();
-            OnDone(() => {
-                TEx ex;
-                if (!Matches(filter, out ex))
-                {
-                    PassOn(next);
-                    return;
-                }
-                Future<T> inner;
-                try
-                {
-                    inner = handler(ex);
-                }
-                catch (Exception thrown)
-                {
-                    next.Fail(thrown);
-                    return;
-                }
-                Follow(inner, next);
-            });
-            return next;
+            return CatchInto(new Future<T>(), handler, filter);
         }
 
         public new Future<T> WhenComplete(Action action)
         {
-            var next = new Future<T>();
-            OnDone(() => {
-                try
-                {
-                    action();
-                }
-                catch (Exception ex)
-                {
-                    next.Fail(ex);
-                    return;
-                }
-                PassOn(next);
-            });
-            return next;
+            return WhenCompleteInto(new Future<T>(), action);
         }
 
         // Mirrors this future if it ends within the given seconds (unscaled time); otherwise the
@@ -251,16 +141,6 @@ namespace CodeWriter.Async
             {
                 next.Succeed();
             }
-        }
-
-        internal static void Follow(Future<T> inner, Future<T> next)
-        {
-            if (inner == null)
-            {
-                next.SetResult(default(T));
-                return;
-            }
-            inner.OnDone(() => inner.PassOn(next));
         }
     }
 }

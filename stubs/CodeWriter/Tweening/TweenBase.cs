@@ -204,19 +204,23 @@ namespace CodeWriter.Tweening
         }
     }
 
-    internal sealed class FloatTween : TimedTween
+    // A value blended from -> to by the eased progress and written with the setter; from and to are
+    // read when the tween starts.
+    internal sealed class ValueTween<T> : TimedTween
     {
-        private readonly Func<float> m_from;
-        private readonly Func<float> m_to;
-        private readonly Action<float> m_setter;
-        private float m_a;
-        private float m_b;
+        private readonly Func<T> m_from;
+        private readonly Func<T> m_to;
+        private readonly Func<T, T, float, T> m_lerp;
+        private readonly Action<T> m_setter;
+        private T m_a;
+        private T m_b;
 
-        public FloatTween(Func<float> from, Func<float> to, float duration, TweenEase ease, Action<float> setter)
+        public ValueTween(Func<T> from, Func<T> to, Func<T, T, float, T> lerp, Action<T> setter, float duration, TweenEase ease)
             : base(duration, ease)
         {
             m_from = from;
             m_to = to;
+            m_lerp = lerp;
             m_setter = setter;
         }
 
@@ -228,133 +232,19 @@ namespace CodeWriter.Tweening
 
         protected override void Apply(float k)
         {
-            m_setter(m_a + (m_b - m_a) * k);
-        }
-    }
-
-    internal sealed class ColorTween : TimedTween
-    {
-        private readonly UnityEngine.Color m_from;
-        private readonly UnityEngine.Color m_to;
-        private readonly Action<UnityEngine.Color> m_setter;
-
-        public ColorTween(UnityEngine.Color from, UnityEngine.Color to, float duration, TweenEase ease, Action<UnityEngine.Color> setter)
-            : base(duration, ease)
-        {
-            m_from = from;
-            m_to = to;
-            m_setter = setter;
-        }
-
-        protected override void Apply(float k)
-        {
-            var color = m_from;
-            color.r = m_from.r + (m_to.r - m_from.r) * k;
-            color.g = m_from.g + (m_to.g - m_from.g) * k;
-            color.b = m_from.b + (m_to.b - m_from.b) * k;
-            color.a = m_from.a + (m_to.a - m_from.a) * k;
-            m_setter(color);
-        }
-    }
-
-    // anchoredPosition of a RectTransform; a null from starts at the current position.
-    internal sealed class MoveRectTween : TimedTween
-    {
-        private readonly UnityEngine.RectTransform m_target;
-        private readonly UnityEngine.Vector2? m_fromFixed;
-        private readonly UnityEngine.Vector2 m_to;
-        private UnityEngine.Vector2 m_from;
-
-        public MoveRectTween(UnityEngine.RectTransform target, UnityEngine.Vector2? from, UnityEngine.Vector2 to, float duration, TweenEase ease)
-            : base(duration, ease)
-        {
-            m_target = target;
-            m_fromFixed = from;
-            m_to = to;
-        }
-
-        protected override void Capture()
-        {
-            m_from = m_fromFixed ?? m_target.anchoredPosition;
-        }
-
-        protected override void Apply(float k)
-        {
-            m_target.anchoredPosition = new UnityEngine.Vector2(
-                m_from.x + (m_to.x - m_from.x) * k,
-                m_from.y + (m_to.y - m_from.y) * k);
-        }
-    }
-
-    // localScale of a Transform; a null from starts at the current scale.
-    internal sealed class ScaleTween : TimedTween
-    {
-        private readonly UnityEngine.Transform m_target;
-        private readonly UnityEngine.Vector3? m_fromFixed;
-        private readonly UnityEngine.Vector3 m_to;
-        private UnityEngine.Vector3 m_from;
-
-        public ScaleTween(UnityEngine.Transform target, UnityEngine.Vector3? from, UnityEngine.Vector3 to, float duration, TweenEase ease)
-            : base(duration, ease)
-        {
-            m_target = target;
-            m_fromFixed = from;
-            m_to = to;
-        }
-
-        protected override void Capture()
-        {
-            m_from = m_fromFixed ?? m_target.localScale;
-        }
-
-        protected override void Apply(float k)
-        {
-            m_target.localScale = new UnityEngine.Vector3(
-                m_from.x + (m_to.x - m_from.x) * k,
-                m_from.y + (m_to.y - m_from.y) * k,
-                m_from.z + (m_to.z - m_from.z) * k);
-        }
-    }
-
-    // localRotation (Space.Self) or rotation (Space.World) of a Transform, from the current one.
-    internal sealed class RotateTween : TimedTween
-    {
-        private readonly UnityEngine.Transform m_target;
-        private readonly UnityEngine.Quaternion m_to;
-        private readonly bool m_world;
-        private UnityEngine.Quaternion m_from;
-
-        public RotateTween(UnityEngine.Transform target, UnityEngine.Quaternion to, float duration, UnityEngine.Space space)
-            : base(duration, null)
-        {
-            m_target = target;
-            m_to = to;
-            m_world = space == UnityEngine.Space.World;
-        }
-
-        protected override void Capture()
-        {
-            m_from = m_world ? m_target.rotation : m_target.localRotation;
-        }
-
-        protected override void Apply(float k)
-        {
-            var q = k >= 1f ? m_to : QuaternionMath.Slerp(m_from, m_to, k);
-            if (m_world)
-            {
-                m_target.rotation = q;
-            }
-            else
-            {
-                m_target.localRotation = q;
-            }
+            m_setter(m_lerp(m_a, m_b, k));
         }
     }
 
     internal static class QuaternionMath
     {
+        // t of 1 or more gives b itself.
         public static UnityEngine.Quaternion Slerp(UnityEngine.Quaternion a, UnityEngine.Quaternion b, float t)
         {
+            if (t >= 1f)
+            {
+                return b;
+            }
             double ax = a.x, ay = a.y, az = a.z, aw = a.w;
             double bx = b.x, by = b.y, bz = b.z, bw = b.w;
             var dot = ax * bx + ay * by + az * bz + aw * bw;
@@ -389,13 +279,12 @@ namespace CodeWriter.Tweening
         }
     }
 
-    // Children one after another.
-    public sealed class TweenSequence : TweenBase
+    // The children of a sequence or parallel; null children are left out.
+    public abstract class TweenGroup : TweenBase
     {
-        private readonly List<TweenBase> m_items = new List<TweenBase>();
-        private int m_index = -1;
+        internal readonly List<TweenBase> m_items = new List<TweenBase>();
 
-        internal TweenSequence(TweenBase[] items)
+        internal TweenGroup(TweenBase[] items)
         {
             if (items != null)
             {
@@ -412,6 +301,25 @@ namespace CodeWriter.Tweening
             {
                 m_items.Add(tween);
             }
+        }
+
+        protected override void OnStop()
+        {
+            foreach (var item in m_items)
+            {
+                item.Stop();
+            }
+        }
+    }
+
+    // Children one after another.
+    public sealed class TweenSequence : TweenGroup
+    {
+        private int m_index = -1;
+
+        internal TweenSequence(TweenBase[] items)
+            : base(items)
+        {
         }
 
         protected override void OnBegin()
@@ -473,38 +381,14 @@ namespace CodeWriter.Tweening
                 m_items[m_index].Cancel();
             }
         }
-
-        protected override void OnStop()
-        {
-            foreach (var item in m_items)
-            {
-                item.Stop();
-            }
-        }
     }
 
     // Children together; it ends when the last one ends.
-    public sealed class TweenParallel : TweenBase
+    public sealed class TweenParallel : TweenGroup
     {
-        private readonly List<TweenBase> m_items = new List<TweenBase>();
-
         internal TweenParallel(TweenBase[] items)
+            : base(items)
         {
-            if (items != null)
-            {
-                foreach (var item in items)
-                {
-                    Add(item);
-                }
-            }
-        }
-
-        public void Add(TweenBase tween)
-        {
-            if (tween != null)
-            {
-                m_items.Add(tween);
-            }
         }
 
         protected override void OnBegin()
@@ -551,14 +435,6 @@ namespace CodeWriter.Tweening
             foreach (var item in m_items.ToArray())
             {
                 item.Cancel();
-            }
-        }
-
-        protected override void OnStop()
-        {
-            foreach (var item in m_items)
-            {
-                item.Stop();
             }
         }
     }

@@ -27,24 +27,23 @@ namespace CodeWriter.Ads.Appodeal
 
         public Future<InterstitialShowResult> ShowInterstitialAd()
         {
-            if (testNoAds)
-            {
-                UnityEngine.Debug.Log("Ads: no interstitial ad to show");
-                return Future.Value(InterstitialShowResult.Failed);
-            }
-            UnityEngine.Debug.Log("Ads: interstitial ad shown, watched");
-            return Future.Value(InterstitialShowResult.Success);
+            return Show("interstitial", InterstitialShowResult.Failed, InterstitialShowResult.Success);
         }
 
         public Future<RewardedAdShowResult> ShowRewardedAd()
         {
+            return Show("rewarded", RewardedAdShowResult.Failed, RewardedAdShowResult.Success);
+        }
+
+        private static Future<TResult> Show<TResult>(string kind, TResult failed, TResult watched)
+        {
             if (testNoAds)
             {
-                UnityEngine.Debug.Log("Ads: no rewarded ad to show");
-                return Future.Value(RewardedAdShowResult.Failed);
+                UnityEngine.Debug.Log("Ads: no " + kind + " ad to show");
+                return Future.Value(failed);
             }
-            UnityEngine.Debug.Log("Ads: rewarded ad shown, watched");
-            return Future.Value(RewardedAdShowResult.Success);
+            UnityEngine.Debug.Log("Ads: " + kind + " ad shown, watched");
+            return Future.Value(watched);
         }
     }
 }

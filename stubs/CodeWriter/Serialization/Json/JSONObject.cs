@@ -29,7 +29,7 @@ namespace CodeWriter.Serialization.Json
                 return CreateObject();
             }
 
-            var result = JsonTree.ParseToJSONObjects(json) as JSONObject;
+            var result = JsonTree.Parse(json, true) as JSONObject;
             if (result == null)
             {
                 throw new FormatException("JSON text is not an object");

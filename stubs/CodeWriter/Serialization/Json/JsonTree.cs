@@ -19,21 +19,13 @@ namespace CodeWriter.Serialization.Json
             CommentHandling = JsonCommentHandling.Skip
         };
 
-        // Objects as Dictionary<string, object> (keys in file order).
-        public static object Parse(string json)
+        // Objects as JSONObject when jsonObjects is set, else as Dictionary<string, object> (keys
+        // in file order).
+        public static object Parse(string json, bool jsonObjects)
         {
             using (var doc = JsonDocument.Parse(json, m_options))
             {
-                return Convert(doc.RootElement, false);
-            }
-        }
-
-        // Objects as JSONObject.
-        public static object ParseToJSONObjects(string json)
-        {
-            using (var doc = JsonDocument.Parse(json, m_options))
-            {
-                return Convert(doc.RootElement, true);
+                return Convert(doc.RootElement, jsonObjects);
             }
         }
 
@@ -115,10 +107,6 @@ namespace CodeWriter.Serialization.Json
                 || value is ulong || value is ushort || value is sbyte || value is decimal)
             {
                 sb.Append(((IFormattable) value).ToString(null, CultureInfo.InvariantCulture));
-            }
-            else if (value is JSONObject jo)
-            {
-                WriteObject(sb, jo);
             }
             else if (value is IEnumerable<KeyValuePair<string, object>> pairs)
             {

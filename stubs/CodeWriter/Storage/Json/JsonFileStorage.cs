@@ -34,18 +34,7 @@ namespace CodeWriter.Storage.Json
 
         public int GetInt(string key, int defaultValue)
         {
-            if (m_data[key] == null)
-            {
-                return defaultValue;
-            }
-            try
-            {
-                return Convert.ToInt32(m_data[key], CultureInfo.InvariantCulture);
-            }
-            catch (Exception)
-            {
-                return defaultValue;
-            }
+            return GetNumber(key, defaultValue, Convert.ToInt32);
         }
 
         public void SetInt(string key, int value)
@@ -55,18 +44,7 @@ namespace CodeWriter.Storage.Json
 
         public float GetFloat(string key, float defaultValue)
         {
-            if (m_data[key] == null)
-            {
-                return defaultValue;
-            }
-            try
-            {
-                return Convert.ToSingle(m_data[key], CultureInfo.InvariantCulture);
-            }
-            catch (Exception)
-            {
-                return defaultValue;
-            }
+            return GetNumber(key, defaultValue, Convert.ToSingle);
         }
 
         public void SetFloat(string key, float value)
@@ -125,6 +103,24 @@ namespace CodeWriter.Storage.Json
         {
             m_data = data == null ? JSONObject.CreateObject() : data.Copy();
             Write();
+        }
+
+        // defaultValue when the value is missing, null or does not convert.
+        private T GetNumber<T>(string key, T defaultValue, Func<object, IFormatProvider, T> convert)
+        {
+            var value = m_data[key];
+            if (value == null)
+            {
+                return defaultValue;
+            }
+            try
+            {
+                return convert(value, CultureInfo.InvariantCulture);
+            }
+            catch (Exception)
+            {
+                return defaultValue;
+            }
         }
 
         private JSONObject Read()
