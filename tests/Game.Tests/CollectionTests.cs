@@ -63,7 +63,7 @@ namespace Game.Tests
                 "wait 1"
             };
             var previousPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
-            Environment.SetEnvironmentVariable("GAME_DATA_PATH", NewFolder());
+            Environment.SetEnvironmentVariable("GAME_DATA_PATH", PlayerRun.NewFolder());
             try
             {
                 Player.Program.Run(new Script(steps), output);
@@ -77,13 +77,6 @@ namespace Game.Tests
             }
         }
 
-        public static string NewFolder()
-        {
-            var path = Path.Combine(Path.GetTempPath(), "knife-collection-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(path);
-            return path;
-        }
-
         // A fresh account (own storage) owning these knives, in the order they were found.
         public static LocalAccount NewAccount(params string[] knives)
         {
@@ -94,7 +87,7 @@ namespace Game.Tests
             settings.m_initialKnifeSets = new string[0];
             settings.m_initialRevealedKnifeSets = new string[0];
             var gameStorage = Locator.Resolve<IStorage>();
-            Locator.Register<IStorage>(new JsonFileStorage(Path.Combine(NewFolder(), "progress"), new XorCrypt("test")));
+            Locator.Register<IStorage>(new JsonFileStorage(Path.Combine(PlayerRun.NewFolder(), "progress"), new XorCrypt("test")));
             try
             {
                 return new LocalAccount(settings);

@@ -11,14 +11,17 @@ namespace Game.Tests
     // its own data folder.
     public sealed class PlayerRun
     {
-        public readonly string dataPath = Path.Combine(Path.GetTempPath(), "knife-test-" + Guid.NewGuid().ToString("N"));
+        public readonly string dataPath = NewFolder();
 
         // The player program started (a test may start a copy with its own Resources).
         public string program = typeof(Player.Program).Assembly.Location;
 
-        public PlayerRun()
+        // A new empty folder under the temp folder.
+        public static string NewFolder()
         {
-            Directory.CreateDirectory(dataPath);
+            var path = Path.Combine(Path.GetTempPath(), "knife-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path;
         }
 
         public string Play(params string[] commands)

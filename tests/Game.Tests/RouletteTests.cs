@@ -128,7 +128,9 @@ namespace Game.Tests
             return storage;
         }
 
-        private static Roulette NewRoulette(string json)
+        // The services LocalAccount and Roulette resolve, as App registers them; null json is the
+        // shipped roulette.
+        internal static Roulette NewRoulette(string json)
         {
             var config = new ResourcesConfig();
             CodeWriter.Unity.Locator.Register(new KnivesRepo(new KnivesRepoDef(config.GetRawNode(Defines.Config.Knives))));

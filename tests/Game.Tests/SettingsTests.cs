@@ -238,16 +238,9 @@ namespace Game.Tests
 
         // --- the rules, in-process ---
 
-        private static string NewFolder()
-        {
-            var path = Path.Combine(Path.GetTempPath(), "knife-settings-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(path);
-            return path;
-        }
-
         private static JsonFileStorage NewLocalStorage()
         {
-            var storage = new JsonFileStorage(Path.Combine(NewFolder(), "prefs"), null);
+            var storage = new JsonFileStorage(Path.Combine(PlayerRun.NewFolder(), "prefs"), null);
             Locator.Register<IStorage>(storage, Defines.ServiceNames.LocalStorage);
             return storage;
         }
@@ -255,7 +248,7 @@ namespace Game.Tests
         [Fact]
         public void StoredValuesRoundTripThroughTheEncryptedFileAndDefaultWhenAbsent()
         {
-            var file = Path.Combine(NewFolder(), "progress");
+            var file = Path.Combine(PlayerRun.NewFolder(), "progress");
             var storage = new JsonFileStorage(file, new XorCrypt("key"));
             Assert.Equal(250, storage.IntValue("gold", 250).value);
             storage.IntValue("gold").value = 300;
@@ -283,16 +276,10 @@ namespace Game.Tests
 
         private static Ads NewAds(string loseAds, string interstitial = "\"interval_minutes\": 2, \"interval_losses\": 3")
         {
-            var config = new ResourcesConfig();
-            Locator.Register<IStorage>(new JsonFileStorage(Path.Combine(NewFolder(), "progress"), null));
+            Locator.Register<IStorage>(new JsonFileStorage(Path.Combine(PlayerRun.NewFolder(), "progress"), null));
             NewLocalStorage();
-            Locator.Register(new KnivesRepo(new KnivesRepoDef(config.GetRawNode(Defines.Config.Knives))));
-            Locator.Register(new KnifeSetsRepo(new KnifeSetsDef(config.GetRawNode(Defines.Config.KnifeSets))));
-            Locator.Register<ISwitcher<RouletteCategory>>(new ProbabilitySwitcher<RouletteCategory>(), Defines.ServiceNames.Switcher.ROULETTE_CATEGORY);
-            Locator.Register<ISwitcher<RouletteItem>>(new ProbabilitySwitcher<RouletteItem>(), Defines.ServiceNames.Switcher.ROULETTE_ITEM);
-            Locator.Register<ISwitcher<string>>(new RandomSwitcher<string>(), Defines.ServiceNames.Switcher.ROULETTE_KNIVES);
-            Locator.Register(new Roulette(new RouletteDef(config.GetRawNode(Defines.Config.Roulette))));
-            Locator.Register<IAccount>(new LocalAccount(config.GetScriptableObject<LocalAccountSettings>(Defines.Config.Account)));
+            RouletteTests.NewRoulette(null);
+            Locator.Register<IAccount>(new LocalAccount(new ResourcesConfig().GetScriptableObject<LocalAccountSettings>(Defines.Config.Account)));
             Locator.Register<IAdsService>(new AppodealAdsService("key", true));
             return new Ads(new AdsDef(RawNode.Parse("{\"lose_ads\": {" + loseAds + ", \"awards\": [30]}, \"interstitial_ads\": {" + interstitial + "}}")));
         }
@@ -372,7 +359,7 @@ namespace Game.Tests
         [Fact]
         public void CloudSaveSplitsRootFieldsAndSendsOnlyChangedData()
         {
-            var folder = NewFolder();
+            var folder = PlayerRun.NewFolder();
             var file = Path.Combine(folder, "server.json");
             Func<JsonNode> user = () => JsonNode.Parse(File.ReadAllText(file))["users"]["token_a"];
             Action<Action<JsonNode>> edit = change => {
