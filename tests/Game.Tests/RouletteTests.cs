@@ -76,12 +76,17 @@ namespace Game.Tests
         public void DailyBonusIsGrantedByTheTutorialGrabbedThroughTheRewardPopupThenCountsDown()
         {
             var run = new PlayerRun();
-            var output = run.Play(new[] { "wait 3", "show" }.Concat(Tutorial).Concat(new[] { "show", "click Bonus", "wait 1", "show", "click Grab", "wait 1", "show" }).ToArray());
+            var output = run.Play(new[] { "wait 3", "show" }.Concat(Tutorial).Concat(new[] { "show" }).ToArray());
             var shows = output.Split("\n> ").Where(p => p.StartsWith("show")).ToArray();
             Assert.Contains("button: Bonus (disabled)", shows[0]);
             Assert.Matches("text: 4 min [0-9]+ s", shows[0]);
             Assert.Contains("button: Bonus\n", shows[1]);
-            Assert.Contains("text: Your award\n  text: +100\n  button: Grab", shows[2]);
+
+            // The grant is kept: the next start finds the bonus still ready.
+            output = run.Play("wait 3", "show", "click Bonus", "wait 1", "show", "click Grab", "wait 1", "show");
+            shows = output.Split("\n> ").Where(p => p.StartsWith("show")).ToArray();
+            Assert.Contains("button: Bonus\n", shows[0]);
+            Assert.Contains("text: Your award\n  text: +100\n  button: Grab", shows[1]);
             var after = PlayerRun.LastScreen(output);
             Assert.DoesNotContain("Your award", after);
             Assert.Contains("text: 352", after);

@@ -61,9 +61,9 @@ namespace Assets.game.logic.dailyBonus
             {
                 return;
             }
-            // MinValue makes the elapsed time exceed any interval, so the first bonus is ready at
-            // once.
-            m_lastTime.value = DateTime.MinValue;
+            // Backdated by the first interval, so the first bonus is ready at once; a stored
+            // default (MinValue) would read as a fresh install at the next start.
+            m_lastTime.value = DateTime.Now.AddMinutes(-GetAward().intervalMinutes);
         }
 
         public Future<DailyBonusReward> Take()
