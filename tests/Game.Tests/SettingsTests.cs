@@ -124,13 +124,14 @@ namespace Game.Tests
 
             File.Delete(Path.Combine(run.dataPath, "UserLocalData.dat"));
             File.Delete(Path.Combine(run.dataPath, "playerprefs.json"));
-            var screens = Play(run, "wait 3|show|key Escape|wait 1|show|click Ok|wait 1");
+            var screens = Play(run, "wait 3|show|key Escape|wait 1|show|click Ok|wait 1|show|click Play|wait 1", Throw);
             Has(screens[0], "text: The server has progress saved for your account. Load it?");
             Has(screens[1], "button: Ok"); // it can't be cancelled
+            Has(screens[2], "text: 252\n  text: 3\n"); // the running game goes on from the server's copy
 
             var next = Play(run, "wait 3|show")[0];
             Assert.DoesNotContain("Saved progress found", next);
-            Has(next, "text: 252\n  text: 3\n");
+            Has(next, "text: 254\n  text: 3\n");
         }
 
         [Fact]

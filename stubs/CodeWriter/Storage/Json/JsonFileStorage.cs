@@ -2,10 +2,12 @@
 // values in one JSON object, kept in memory and written to one file on Save. The file holds the
 // JSON text XORed with the crypt key, as Base64 (a file that starts with '{' is read as plain
 // JSON). A missing or unreadable file starts empty. A null value reads as the default number.
+// Atoms computed from its values read them again after SetData.
 using System;
 using System.Globalization;
 using System.IO;
 using System.Text;
+using CodeWriter.Async;
 using CodeWriter.Security.Crypt;
 using CodeWriter.Serialization.Json;
 
@@ -16,6 +18,8 @@ namespace CodeWriter.Storage.Json
         private readonly string m_filePath;
         private readonly XorCrypt m_crypt;
         private JSONObject m_data;
+        // Bumped by SetData; read by every getter (ReadData).
+        private readonly Atom<int> m_dataVersion = Atom.Value(0);
 
         // Raised after every Save, once the file is written.
         public event Action dataSaved;
@@ -29,7 +33,7 @@ namespace CodeWriter.Storage.Json
 
         public bool HasKey(string key)
         {
-            return m_data.HasField(key);
+            return ReadData().HasField(key);
         }
 
         public int GetInt(string key, int defaultValue)
@@ -59,7 +63,7 @@ namespace CodeWriter.Storage.Json
 
         public string GetString(string key, string defaultValue)
         {
-            if (!m_data.HasField(key))
+            if (!ReadData().HasField(key))
             {
                 return defaultValue;
             }
@@ -103,12 +107,13 @@ namespace CodeWriter.Storage.Json
         {
             m_data = data == null ? JSONObject.CreateObject() : data.Copy();
             Write();
+            m_dataVersion.value++;
         }
 
         // defaultValue when the value is missing, null or does not convert.
         private T GetNumber<T>(string key, T defaultValue, Func<object, IFormatProvider, T> convert)
         {
-            var value = m_data[key];
+            var value = ReadData()[key];
             if (value == null)
             {
                 return defaultValue;
@@ -121,6 +126,13 @@ namespace CodeWriter.Storage.Json
             {
                 return defaultValue;
             }
+        }
+
+        // The atom being computed depends on the version, so it reads again after SetData.
+        private JSONObject ReadData()
+        {
+            _ = m_dataVersion.value;
+            return m_data;
         }
 
         private JSONObject Read()
