@@ -24,7 +24,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The one in-process boot of the test assembly: a paid ticket purchase in the store, then
-    // collection scenes built over fresh accounts while the game runs (their models are kept).
+    // collection scenes built over fresh accounts while the game runs (their models are kept), then
+    // the game's own sets page.
     public sealed class CollectionGame
     {
         public readonly Dictionary<string, string> screens = new Dictionary<string, string>();
@@ -60,6 +61,10 @@ namespace Game.Tests
                     probes["buy"] = Collection("knife01");
                     Locator.Register(gameAccount);
                 }),
+                "click Back", "click Collection", "click Sets",
+                // The sets page's images (not printed) by sprite, in scene order.
+                new Action(() => screens["set images"] = string.Join(" ", UnityEngine.Object.FindObjectOfType<CollectionSetsView>()
+                    .GetComponentsInChildren<UnityEngine.UI.Image>().Where(o => o.sprite).Select(o => o.sprite.name))),
                 "wait 1"
             };
             var previousPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
@@ -183,18 +188,21 @@ namespace Game.Tests
             var output = new PlayerRun().Play(input);
             Assert.Matches(@"button: Collection\s+text: 2\s+button: Bonus", After(output, Spin.Length - 1));
             var knives = After(output, Spin.Length);
-            Assert.Matches(@"Knives \(disabled\)\s+text: 1\s+button: Sets\s+text: 1\s+text: Your knives\s+text: Found 2 of 8\s+button: Show\s+button: Select\s+button: Show\s+text: To be found\s+text: Common: 2, rare: 1, epic: 3", knives);
+            Assert.Matches(@"Knives \(disabled\)\s+text: 1\s+button: Sets\s+text: 1\s+text: Your knives\s+text: Found 2 of 8\s+button: Show\s+text: New!\s+button: Select\s+button: Show\s+text: In use\s+text: To be found\s+text: Common: 2, rare: 1, epic: 3", knives);
             Assert.Contains("Store: purchase of knife08 not paid", output);
             var selected = After(output, Spin.Length + 3);
             Assert.Matches(@"Knives \(disabled\)\s+button: Sets\s+text: 1\s", selected);
-            Assert.Matches(@"Found 2 of 8\s+button: Show\s+button: Show\s+button: Select\s+text: To be found", selected);
+            Assert.Matches(@"Found 2 of 8\s+button: Show\s+text: In use\s+button: Show\s+button: Select\s+text: To be found", selected);
+            Assert.DoesNotContain("New!", selected);
             var sets = After(output, Spin.Length + 4);
-            Assert.Matches(@"Starter set\s+text: All found\s+(button: \w+\s+)+button: Grab\s+button: Info\s+text: Master set\s+text: Found 0 of 2[\s\S]*Classic set\s+text: Found 0 of 3", sets);
+            Assert.Matches(@"Starter set\s+text: All found\s+((button: \w+|text: In use)\s+)+button: Grab\s+button: Info\s+text: Master set\s+text: Found 0 of 2[\s\S]*Classic set\s+text: Found 0 of 3", sets);
             Assert.Equal(1, sets.Split("button: Grab").Length - 1);
+            // Rarity backgrounds (locked "_g"), the skill icon, and the classic set of three laid 2 + 2: A + B, C = award.
+            Assert.Matches(@"rarity/common sprites/knives/knife01 .*rarity/epic_g sprites/knives/knife06 sprites/skills/knife06 .*knife05 [\w/ ]*separator/plus sprites/ui/separator/equals$", m_game.screens["set images"]);
             var award = After(output, Spin.Length + 5);
             Assert.Contains("text: Your award\n  text: +200\n  button: Grab", award);
             var taken = After(output, Spin.Length + 7);
-            Assert.Matches(@"Sets \(disabled\)\s+text: Starter set\s+text: All found\s+(button: \w+\s+)+text: 200\s+text: Master set", taken);
+            Assert.Matches(@"Sets \(disabled\)\s+text: Starter set\s+text: All found\s+((button: \w+|text: In use)\s+)+text: 200\s+text: Master set", taken);
             Assert.DoesNotContain("button: Grab", taken);
             Assert.Contains("text: 350", taken);
             var menu = PlayerRun.LastScreen(output);
