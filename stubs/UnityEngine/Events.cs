@@ -1,6 +1,7 @@
 // Stand-in for the engine's UnityEngine.Events (plain replacement): UnityEvent and UnityEvent<T0>
 // with runtime listeners, and the listeners a prefab sets (m_PersistentCalls: a component of a target
-// object and a property or method, given the event's argument, a fixed one or none). A copied
+// object and a property or method, given the event's argument, a fixed one or none; mode "Void"
+// leaves the event's argument out, as the engine's listener mode does). A copied
 // or loaded event starts without runtime listeners.
 using System;
 using System.Collections.Generic;
@@ -20,11 +21,13 @@ namespace UnityEngine.Events
         public string component;
         public string method;
         public string argument;
+        public string mode;
 
         internal void Invoke(object arg, bool hasArg)
         {
             if (target == null)
                 return;
+            hasArg = hasArg && mode != "Void";
             foreach (var c in target.m_components)
             {
                 var type = c.GetType();

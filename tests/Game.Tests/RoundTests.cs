@@ -67,6 +67,7 @@ namespace Game.Tests
             commands.AddRange(new[] { "click SpeedsButton", "click Fast" });
             commands.AddRange(Throw("0.56"));
             commands.AddRange(new[] { "press 540 900", "wait 0.2", "release 540 900", "wait 2.5", "click Replay" });
+            commands.AddRange(new[] { "click SpeedsButton", "click VeryFast", "wait 5" });
             var s = Screens(run.Play(commands.ToArray()));
             // A perfect one-flip landing scores 2; gold is flip + perfect streak (+ milestone 5 -> 10).
             Assert.Contains("text: 252", s[6]);
@@ -88,6 +89,9 @@ namespace Game.Tests
             Assert.Equal(2, results.Split("  text: 8\n").Length - 1);
             Assert.Contains("  text: 0\n", s[29]);
             Assert.DoesNotContain("button: Replay", s[29]);
+            // A speed the knife lacks: the header's toast shows, then goes away by itself.
+            Assert.Contains("text: This knife has no such speed", s[31]);
+            Assert.DoesNotContain("no such speed", s[32]);
 
             var menu = PlayerRun.LastScreen(run.Play("wait 3", "show"));
             Assert.Contains("  text: 8\n", menu);
