@@ -86,7 +86,7 @@ namespace Assets.game.scenes
             };
 
             Locator.Register(new ResourcesService());
-            UIRoots.Init(UnityEngine.Object.FindObjectOfType<Canvas>());
+            UIRoots.Init(FindObjectOfType<Canvas>());
             Localization.Init(Resources.Load<LocalizationSettings>(Defines.System.Localization));
 
             m_router = new AppRouter(this);

@@ -1,6 +1,7 @@
 using CodeWriter.Async;
 using CodeWriter.ViewFramework;
 using System;
+using Utilities;
 
 namespace Assets.game.views.collection
 {

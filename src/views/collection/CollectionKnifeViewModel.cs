@@ -2,6 +2,7 @@ using System;
 using CodeWriter.Async;
 using CodeWriter.ViewFramework;
 using UnityEngine;
+using Utilities;
 
 namespace Assets.game.views.collection
 {
