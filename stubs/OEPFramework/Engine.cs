@@ -36,19 +36,6 @@ namespace OEPFramework
             m_handlers.Insert(index, h);
         }
 
-        public void Disconnect(EngineEventHandler handler)
-        {
-            for (var i = m_handlers.Count - 1; i >= 0; i--)
-            {
-                if (m_handlers[i].handler == handler)
-                {
-                    m_handlers[i].removed = true;
-                    m_handlers.RemoveAt(i);
-                    return;
-                }
-            }
-        }
-
         public void DisconnectAll()
         {
             foreach (var h in m_handlers)

@@ -41,14 +41,11 @@ namespace UnityEngine
         }
     }
 
-    // Plays nothing; the last trigger set is kept in lastTrigger.
+    // Plays nothing.
     public sealed class Animator : Behaviour
     {
-        public string lastTrigger { get; private set; }
-
         public void SetTrigger(string name)
         {
-            lastTrigger = name;
         }
     }
 

@@ -113,7 +113,7 @@ namespace UnityEngine
             Input.QueuePointer(x, y, down);
         }
 
-        // GetKeyDown (and GetKey) on the next frame, GetKeyUp on the frame after.
+        // Down on the next frame, GetKeyUp on the frame after.
         public static void PressKey(KeyCode key)
         {
             Input.QueueKey(key);

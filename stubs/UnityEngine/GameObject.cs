@@ -94,39 +94,24 @@ namespace UnityEngine
             return null;
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(this, includeInactive, list, true);
-            return list.Count > 0 ? list[0] : default(T);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();
-            Collect(this, includeInactive, list, false);
+            Collect(this, includeInactive, list);
             return list.ToArray();
         }
 
-        private static bool Collect<T>(GameObject go, bool includeInactive, List<T> into, bool firstOnly)
+        private static void Collect<T>(GameObject go, bool includeInactive, List<T> into)
         {
             if (!includeInactive && !go.activeInHierarchy)
-                return false;
+                return;
             foreach (var c in go.m_components)
             {
                 if (c is T)
-                {
                     into.Add((T)(object)c);
-                    if (firstOnly)
-                        return true;
-                }
             }
             foreach (var child in go.m_transform.m_children.ToArray())
-            {
-                if (Collect(child.m_gameObject, includeInactive, into, firstOnly) && firstOnly)
-                    return true;
-            }
-            return false;
+                Collect(child.m_gameObject, includeInactive, into);
         }
 
         public T AddComponent<T>() where T : Component

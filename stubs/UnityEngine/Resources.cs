@@ -1,12 +1,11 @@
 // Stand-in for the engine's Resources folder and the asset types it hands out (plain
 // replacement, no rendering or sound): prefabs and ScriptableObjects come from JSON files under
-// <AppContext.BaseDirectory>/Resources/, TextAssets from text files, and sprites, textures and
-// audio clips are blank placeholders named by their path.
+// <AppContext.BaseDirectory>/Resources/, TextAssets from text files, and sprites are blank
+// placeholders named by their path.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -32,27 +31,9 @@ namespace UnityEngine
         }
     }
 
-    public class Texture2D : Object
-    {
-        internal Texture2D()
-        {
-        }
-    }
-
-    public class AudioClip : Object
-    {
-        internal AudioClip()
-        {
-        }
-    }
-
     public static class Resources
     {
         private static readonly Dictionary<string, Object> s_cache = new Dictionary<string, Object>();
-        private static Dictionary<string, Type> s_typesBySimpleName;
-
-        private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg", ".psd", ".tga", ".gif", ".bmp" };
-        private static readonly string[] AudioExtensions = { ".wav", ".ogg", ".mp3", ".aif", ".aiff" };
 
         internal static string Root
         {
@@ -64,25 +45,9 @@ namespace UnityEngine
             return (T)LoadAs(path, typeof(T));
         }
 
-        // Any asset at that path: a file named exactly so is a TextAsset; <path>.json a prefab
-        // when it has "components" or "children", else a TextAsset; images Texture2D; audio
-        // AudioClip.
+        // A TextAsset: the game loads its build manifest so, by the file's full name.
         public static Object Load(string path)
         {
-            path = Normalize(path);
-            var exact = FindFile(path);
-            if (exact != null)
-                return LoadAs(path, typeof(TextAsset));
-            var file = FindWithExtension(path, null);
-            if (file == null)
-                return null;
-            var ext = Path.GetExtension(file).ToLowerInvariant();
-            if (ext == ".json" && LooksLikePrefab(file))
-                return LoadAs(path, typeof(GameObject));
-            if (ImageExtensions.Contains(ext))
-                return LoadAs(path, typeof(Texture2D));
-            if (AudioExtensions.Contains(ext))
-                return LoadAs(path, typeof(AudioClip));
             return LoadAs(path, typeof(TextAsset));
         }
 
@@ -96,10 +61,8 @@ namespace UnityEngine
                 kind = "so:" + type.FullName;
             else if (type == typeof(TextAsset))
                 kind = "text";
-            else if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(AudioClip))
+            else if (type == typeof(Sprite))
                 kind = type.Name;
-            else if (type == typeof(Object))
-                return Load(path);
             else
                 return null;
 
@@ -135,8 +98,6 @@ namespace UnityEngine
                     return new TextAsset { name = name, m_text = File.ReadAllText(file) };
                 }
                 case "Sprite":
-                case "Texture2D":
-                case "AudioClip":
                 {
                     if (FindWithExtension(path, null) == null)
                         return null;
@@ -163,23 +124,6 @@ namespace UnityEngine
         private static string Normalize(string path)
         {
             return (path ?? string.Empty).Replace('\\', '/').Trim('/');
-        }
-
-        private static bool LooksLikePrefab(string file)
-        {
-            try
-            {
-                using (var doc = JsonDocument.Parse(File.ReadAllText(file), FieldReader.Options))
-                {
-                    var root = doc.RootElement;
-                    return root.ValueKind == JsonValueKind.Object
-                        && (root.TryGetProperty("components", out _) || root.TryGetProperty("children", out _));
-                }
-            }
-            catch (JsonException)
-            {
-                return false;
-            }
         }
 
         // The file named exactly by the path (letter case may differ), or null.
@@ -259,8 +203,7 @@ namespace UnityEngine
             return dir;
         }
 
-        // A full type name from any loaded assembly, or a simple name that only one component
-        // type carries.
+        // A full type name from any loaded assembly.
         internal static Type FindComponentType(string name)
         {
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
@@ -269,40 +212,7 @@ namespace UnityEngine
                 if (t != null)
                     return t;
             }
-            if (s_typesBySimpleName == null)
-                s_typesBySimpleName = new Dictionary<string, Type>();
-            Type found;
-            if (s_typesBySimpleName.TryGetValue(name, out found))
-                return found;
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                var asmName = asm.GetName().Name;
-                if (asmName.StartsWith("System", StringComparison.Ordinal) || asmName.StartsWith("Microsoft", StringComparison.Ordinal))
-                    continue;
-                Type[] types;
-                try
-                {
-                    types = asm.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types.Where(t => t != null).ToArray();
-                }
-                foreach (var t in types)
-                {
-                    if (t.Name != name || !typeof(Component).IsAssignableFrom(t))
-                        continue;
-                    if (found != null && found != t)
-                    {
-                        Debug.LogError("Component type name '" + name + "' is ambiguous: " + found.FullName + ", " + t.FullName);
-                        return null;
-                    }
-                    found = t;
-                }
-            }
-            if (found != null)
-                s_typesBySimpleName[name] = found;
-            return found;
+            return null;
         }
     }
 

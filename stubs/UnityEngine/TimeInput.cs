@@ -130,19 +130,9 @@ namespace UnityEngine
             return new Touch { m_Phase = phase };
         }
 
-        public static bool GetKeyDown(KeyCode key)
-        {
-            return s_keysDown.Contains(key);
-        }
-
         public static bool GetKeyUp(KeyCode key)
         {
             return s_keysUp.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return s_keysDown.Contains(key);
         }
 
         internal static void QueuePointer(float x, float y, bool down)

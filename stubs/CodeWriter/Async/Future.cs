@@ -146,25 +146,20 @@ namespace CodeWriter.Async
 
         public Future WhenComplete(Action action)
         {
-            return WhenCompleteInto(new Future(), action);
+            return Continue(new Future(), Always, () => {
+                action();
+                return this;
+            });
         }
 
         // --- internals ---
 
-        // The bodies of Catch and WhenComplete (also for Future<T>), ending the given next.
+        // The body of Catch (also for Future<T>), ending the given next.
         internal TNext CatchInto<TNext, TEx>(TNext next, Func<TEx, Future> handler, Func<TEx, bool> filter)
             where TNext : Future where TEx : Exception
         {
             TEx ex = null;
             return Continue(next, () => Matches(filter, out ex), () => handler(ex));
-        }
-
-        internal TNext WhenCompleteInto<TNext>(TNext next, Action action) where TNext : Future
-        {
-            return Continue(next, Always, () => {
-                action();
-                return this;
-            });
         }
 
         // A Catch handler that recovers with success (default(T) for a Future<T>).

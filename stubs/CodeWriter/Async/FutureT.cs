@@ -1,7 +1,7 @@
 // Stand-in for CodeWriter.Async's Future<T> (plain replacement: a Future carrying a value).
-// Every zero-argument Then, Catch and WhenComplete is declared again here so that calls on a
-// Future<T> never fall back to the base overloads (which would not await returned futures or
-// would drop the value). See Future.cs for the chaining rules.
+// Every zero-argument Then and Catch is declared again here so that calls on a Future<T> never
+// fall back to the base overloads (which would not await returned futures or would drop the
+// value); WhenComplete is not, it gives a plain Future. See Future.cs for the chaining rules.
 using System;
 
 namespace CodeWriter.Async
@@ -74,11 +74,6 @@ namespace CodeWriter.Async
         public Future<T> Catch<TEx>(Func<TEx, Future<T>> handler, Func<TEx, bool> filter = null) where TEx : Exception
         {
             return CatchInto(new Future<T>(), handler, filter);
-        }
-
-        public new Future<T> WhenComplete(Action action)
-        {
-            return WhenCompleteInto(new Future<T>(), action);
         }
 
         // Mirrors this future if it ends within the given seconds (unscaled time); otherwise the

@@ -4,8 +4,5 @@ namespace CodeWriter.Async
     public interface IAtom<T>
     {
         T value { get; }
-
-        // Same as reading value: inside a Func atom or a reaction it records the dependency.
-        T Get();
     }
 }

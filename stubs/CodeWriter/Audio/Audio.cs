@@ -1,6 +1,5 @@
 // Stand-in for CodeWriter's Audio (static entry point of the audio library, plain replacement, no
-// sound output): one shared AudioPlayer per event name, and mute flags per group kept in
-// PlayerPrefs.
+// sound output): players that play nothing, and mute flags per group kept in PlayerPrefs.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,7 +10,6 @@ namespace CodeWriter.Audio
     {
         private const string MutedPrefsKeyPrefix = "Audio.muted.";
 
-        private static readonly Dictionary<string, AudioPlayer> s_players = new Dictionary<string, AudioPlayer>();
         private static readonly Dictionary<string, bool> s_muted = new Dictionary<string, bool>();
 
         public static event Action<string, bool> groupMutedChanged;
@@ -19,30 +17,19 @@ namespace CodeWriter.Audio
         // Starts afresh: the mute flags are read again from PlayerPrefs.
         public static void Init(AudioEvent[] events)
         {
-            s_players.Clear();
             s_muted.Clear();
             foreach (var audioEvent in events)
             {
                 if (audioEvent == null)
                 {
                     UnityEngine.Debug.LogError("Audio: an audio event was not found");
-                    continue;
                 }
-                var player = GetPlayer(audioEvent.eventName);
-                player.group = audioEvent.group;
-                player.loop = audioEvent.loop;
             }
         }
 
         public static AudioPlayer GetPlayer(string name)
         {
-            AudioPlayer player;
-            if (!s_players.TryGetValue(name, out player))
-            {
-                player = new AudioPlayer(name);
-                s_players.Add(name, player);
-            }
-            return player;
+            return new AudioPlayer();
         }
 
         public static bool isGroupMuted(string group)

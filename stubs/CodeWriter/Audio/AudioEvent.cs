@@ -1,6 +1,9 @@
-// Stand-in for CodeWriter's AudioEvent asset (plain replacement, no clips): the name the game
-// plays it by, its mute group, and whether it loops until stopped.
+// Stand-in for CodeWriter's AudioEvent asset (plain replacement, no clips): the fields of its
+// asset files (the name the game plays it by, its mute group, whether it loops); with no sound,
+// nothing reads them.
 using UnityEngine;
+
+#pragma warning disable CS0169
 
 namespace CodeWriter.Audio
 {
@@ -9,20 +12,5 @@ namespace CodeWriter.Audio
         [SerializeField] private string m_name;
         [SerializeField] private string m_group;
         [SerializeField] private bool m_loop;
-
-        public string eventName
-        {
-            get { return m_name; }
-        }
-
-        public string group
-        {
-            get { return m_group; }
-        }
-
-        public bool loop
-        {
-            get { return m_loop; }
-        }
     }
 }

@@ -11,7 +11,7 @@
 //   getUserData                                   -> {hash, data, best, gold, tickets} as uploaded
 //   setUserData {best, gold, tickets, data, hash} -> {hash}; replaces the stored fields
 // A call before sign-in, an empty token or an unknown method fails with
-// ServerConnectionException. The api URL and crypt key are kept but not used.
+// ServerConnectionException. The api URL and crypt key are not used.
 using System;
 using System.IO;
 using System.Text;
@@ -27,14 +27,10 @@ namespace CodeWriter.Server
 
         private static readonly string[] UserFields = { "hash", "data", "best", "gold", "tickets" };
 
-        private readonly string m_apiUrl;
-        private readonly string m_cryptKey;
         private string m_token;
 
         public ServerConnection(string apiUrl, string cryptKey)
         {
-            m_apiUrl = apiUrl;
-            m_cryptKey = cryptKey;
             userId = -1;
         }
 

@@ -20,11 +20,6 @@ namespace CodeWriter.Unity
             m_gameObject = gameObject;
         }
 
-        public GameObject gameObject
-        {
-            get { return m_gameObject; }
-        }
-
         public Transform transform
         {
             get { return Get<Transform>(); }

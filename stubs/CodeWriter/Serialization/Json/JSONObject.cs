@@ -37,11 +37,6 @@ namespace CodeWriter.Serialization.Json
             return result;
         }
 
-        public int Count
-        {
-            get { return m_keys.Count; }
-        }
-
         // The field's value, or null when the field is absent.
         public object this[string key]
         {

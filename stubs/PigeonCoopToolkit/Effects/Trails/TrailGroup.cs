@@ -1,5 +1,5 @@
 // Stand-in for PigeonCoopToolkit's TrailGroup component (plain replacement, draws nothing): keeps
-// whether it emits and how often its trail was cleared.
+// whether it emits.
 using UnityEngine;
 
 namespace PigeonCoopToolkit.Effects.Trails
@@ -8,12 +8,9 @@ namespace PigeonCoopToolkit.Effects.Trails
     {
         public bool Emit;
 
-        public int clearCount { get; private set; }
-
         // Clears the trail drawn so far and sets whether it emits from now on.
         public void ClearSystem(bool emitState)
         {
-            clearCount++;
             Emit = emitState;
         }
     }
