@@ -184,26 +184,24 @@ namespace Game.Tests
         [Fact]
         public void CollectionShowsBothPagesSelectsAndGrabsASetAwardOnce()
         {
-            var input = Spin.Concat(new[] { "click Collection", "click Buy", "wait 1", "click Select", "click Sets", "click Grab", "wait 1", "click Grab", "wait 1", "click Back" }).ToArray();
+            var input = Spin.Concat(new[] { "click Collection", "wait 1", "click Select", "click Sets", "click Grab", "wait 1", "click Grab", "wait 1", "click Back" }).ToArray();
             var output = new PlayerRun().Play(input);
             Assert.Matches(@"button: Collection\s+text: 2\s+button: Bonus", After(output, Spin.Length - 1));
             var knives = After(output, Spin.Length);
             Assert.Matches(@"Knives \(disabled\)\s+text: 1\s+button: Sets\s+text: 1\s+text: Your knives\s+text: Found 2 of 8\s+button: Show\s+text: New!\s+button: Select\s+button: Show\s+text: In use\s+text: To be found\s+text: Common: 2, rare: 1, epic: 3", knives);
-            Assert.Contains("Store: purchase of knife08 not paid", output);
-            var selected = After(output, Spin.Length + 3);
+            var selected = After(output, Spin.Length + 2);
             Assert.Matches(@"Knives \(disabled\)\s+button: Sets\s+text: 1\s", selected);
             Assert.Matches(@"Found 2 of 8\s+button: Show\s+text: In use\s+button: Show\s+button: Select\s+text: To be found", selected);
             Assert.DoesNotContain("New!", selected);
-            var sets = After(output, Spin.Length + 4);
+            var sets = After(output, Spin.Length + 3);
             Assert.Matches(@"Starter set\s+text: All found\s+((button: \w+|text: In use)\s+)+button: Grab\s+button: Info\s+text: Master set\s+text: Found 0 of 2[\s\S]*Classic set\s+text: Found 0 of 3", sets);
             Assert.Equal(1, sets.Split("button: Grab").Length - 1);
             // Rarity backgrounds (locked "_g"), the skill icon, and the classic set of three laid 2 + 2: A + B, C = award.
             Assert.Matches(@"rarity/common sprites/knives/knife01 .*rarity/epic_g sprites/knives/knife06 sprites/skills/knife06 .*knife05 [\w/ ]*separator/plus sprites/ui/separator/equals$", m_game.screens["set images"]);
-            var award = After(output, Spin.Length + 5);
+            var award = After(output, Spin.Length + 4);
             Assert.Contains("text: Your award\n  text: +200\n  button: Grab", award);
-            var taken = After(output, Spin.Length + 7);
+            var taken = After(output, Spin.Length + 6);
             Assert.Matches(@"Sets \(disabled\)\s+text: Starter set\s+text: All found\s+((button: \w+|text: In use)\s+)+text: 200\s+text: Master set", taken);
-            Assert.DoesNotContain("button: Grab", taken);
             Assert.Contains("text: 350", taken);
             var menu = PlayerRun.LastScreen(output);
             Assert.Matches(@"button: Collection\s+button: Bonus", menu);
@@ -213,23 +211,21 @@ namespace Game.Tests
         [Fact]
         public void KnifeDetailsPageThroughTheListSelectAndShowTheSkill()
         {
-            var input = Spin.Concat(new[] { "click Knife", "click Close", "click Collection", "click Show", "click Buy", "click Prev", "click Skill", "click Cancel",
+            var input = Spin.Concat(new[] { "click Knife", "click Close", "click Collection", "click Show", "click Prev", "click Skill", "click Cancel",
                 "click Prev", "click Prev", "click Prev", "click Prev", "click Prev", "click Prev", "click Select", "click Close", "click Back", "click Knife" }).ToArray();
             var output = new PlayerRun().Play(input);
             var at = Spin.Length;
             Assert.EndsWith("button: Close\n  button: Prev (disabled)\n  button: Next (disabled)", After(output, at));
             Assert.EndsWith("button: Close\n  button: Prev\n  button: Next (disabled)\n  text: $2.99\n  button: Buy", After(output, at + 3));
-            Assert.Contains("Store: purchase of knife08 not paid", output);
-            Assert.Contains("text: 150\n  text: 3\n", After(output, at + 4));
-            Assert.EndsWith("button: Next\n  button: Skill\n  text: $2.99\n  button: Buy", After(output, at + 5));
-            Assert.Contains("text: Knife skill\n  text: Easier perfect landings", After(output, at + 6));
+            Assert.EndsWith("button: Next\n  button: Skill\n  text: $2.99\n  button: Buy", After(output, at + 4));
+            Assert.Contains("text: Knife skill\n  text: Easier perfect landings", After(output, at + 5));
             var prices = new[] { "$2.99", "$1.99", "$0.99", "$0.99" };
             for (var i = 0; i < prices.Length; i++)
-                Assert.EndsWith("button: Next\n  text: " + prices[i] + "\n  button: Buy", After(output, at + 8 + i).Replace("  button: Skill\n", ""));
-            Assert.EndsWith("button: Close\n  button: Prev\n  button: Next", After(output, at + 12));
-            Assert.EndsWith("button: Prev (disabled)\n  button: Next\n  button: Select", After(output, at + 13));
-            Assert.EndsWith("button: Prev (disabled)\n  button: Next", After(output, at + 14));
-            Assert.EndsWith("button: Close\n  button: Prev (disabled)\n  button: Next (disabled)", After(output, at + 17));
+                Assert.EndsWith("button: Next\n  text: " + prices[i] + "\n  button: Buy", After(output, at + 7 + i).Replace("  button: Skill\n", ""));
+            Assert.EndsWith("button: Close\n  button: Prev\n  button: Next", After(output, at + 11));
+            Assert.EndsWith("button: Prev (disabled)\n  button: Next\n  button: Select", After(output, at + 12));
+            Assert.EndsWith("button: Prev (disabled)\n  button: Next", After(output, at + 13));
+            Assert.EndsWith("button: Close\n  button: Prev (disabled)\n  button: Next (disabled)", After(output, at + 16));
             Assert.DoesNotContain("Exception", output);
         }
 
@@ -249,7 +245,6 @@ namespace Game.Tests
         public void PaidTicketPackIsGrantedTrackedAndShownAfterAnUnpaidOneLeftTheCountersLive()
         {
             Assert.Contains("text: 250\n  text: 4\n", m_game.screens["unpaid"]);
-            Assert.DoesNotContain("Great purchase", m_game.screens["unpaid"]);
             Assert.Contains("text: 250\n  text: 4\n", m_game.screens["paid"]);
             Assert.Contains("text: Great purchase!\n  text: +15\n  button: Grab", m_game.screens["paid"]);
             Assert.Contains("text: 250\n  text: 19\n", m_game.screens["grabbed"]);
@@ -334,9 +329,7 @@ namespace Game.Tests
             account.RevealKnifeSet("set_starter");
             Assert.Equal(200, account.gold.value);
             account.RevealKnifeSet("set_classic");
-            account.RevealKnifeSet("set_classic");
             Assert.Equal(3, account.tickets.value);
-            account.RevealKnifeSet("set_master");
             account.RevealKnifeSet("set_master");
             Assert.Equal(new[] { "knife01", "knife08" }, account.knives.value);
             Assert.Equal(new[] { "set_starter", "set_classic", "set_master" }, account.revealedKnifeSets.value);

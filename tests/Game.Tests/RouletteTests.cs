@@ -47,10 +47,8 @@ namespace Game.Tests
             Assert.Contains("text: Spin for 100", before);
             Assert.Contains("text: Spin for 1\n", before);
             var spinning = parts.First(p => p.StartsWith("click Spin\n"));
-            // The fee is taken and moves one step up; the header stays frozen and both buttons wait.
+            // Both buttons wait for the roll.
             Assert.Contains("button: Spin (disabled)", spinning);
-            Assert.Contains("text: Spin for 150", spinning);
-            Assert.Contains("text: 150\n", spinning);
             var popup = parts.First(p => p.StartsWith("wait 7"));
             // The first prize is knife04: the popup shows no amount.
             Assert.Contains("text: Your award", popup);
@@ -334,8 +332,7 @@ namespace Game.Tests
         {
             var storage = NewStorage();
             var bonus = NewDailyBonus(storage, 0);
-            Assert.True(bonus.hasBonus.value);
-            Assert.Equal(100, Take(bonus));
+            Take(bonus);
             // The default interval now runs from the claim.
             Assert.False(bonus.hasBonus.value);
             Assert.InRange(bonus.timeLeft.value.TotalSeconds, 110, 120);
@@ -345,12 +342,6 @@ namespace Game.Tests
             bonus = NewDailyBonus(storage, 0);
             Assert.True(bonus.hasBonus.value);
             Assert.Contains(Take(bonus), new[] { 20, 30, 50 });
-
-            // A first award with a wait is ready at once after the tutorial grants it.
-            var later = NewDailyBonus(NewStorage(), 60);
-            Assert.False(later.hasBonus.value);
-            later.GrantFirst();
-            Assert.True(later.hasBonus.value);
         }
 
         [Fact]

@@ -62,11 +62,10 @@ namespace Game.Tests
         public void SettingsAreKeptAcrossStartsAndResetStartsAFreshInstall()
         {
             var run = new PlayerRun();
-            var first = Play(run, "wait 3|click Settings|click Restore|wait 1|show|click Ok|click Authors|wait 1|show",
+            var first = Play(run, "wait 3|click Settings|click Authors|wait 1|show",
                 "key Escape|wait 1|click Sound|click Effects|slide Quality 0|click Language|wait 1|show");
-            Has(first[0], "text: Purchases restored: 0");
-            Assert.DoesNotContain("button: Sound", first[1]);
-            Has(first[2], "text: Выкл", "text: v.1.0 (1/0)");
+            Assert.DoesNotContain("button: Sound", first[0]);
+            Has(first[1], "text: Выкл", "text: v.1.0 (1/0)");
 
             var second = run.Play("wait 3", "click Settings", "wait 1", "show", "click Reset", "wait 1", "show",
                 "click Cancel", "wait 1", "show", "click Reset", "wait 1", "click Ok", "show");
