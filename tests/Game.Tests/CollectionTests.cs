@@ -184,23 +184,23 @@ namespace Game.Tests
         [Fact]
         public void CollectionShowsBothPagesSelectsAndGrabsASetAwardOnce()
         {
-            var input = Spin.Concat(new[] { "click Collection", "wait 1", "click Select", "click Sets", "click Grab", "wait 1", "click Grab", "wait 1", "click Back" }).ToArray();
+            var input = Spin.Concat(new[] { "click Collection", "click Select", "click Sets", "click Grab", "wait 1", "click Grab", "wait 1", "click Back" }).ToArray();
             var output = new PlayerRun().Play(input);
             Assert.Matches(@"button: Collection\s+text: 2\s+button: Bonus", After(output, Spin.Length - 1));
             var knives = After(output, Spin.Length);
             Assert.Matches(@"Knives \(disabled\)\s+text: 1\s+button: Sets\s+text: 1\s+text: Your knives\s+text: Found 2 of 8\s+button: Show\s+text: New!\s+button: Select\s+button: Show\s+text: In use\s+text: To be found\s+text: Common: 2, rare: 1, epic: 3", knives);
-            var selected = After(output, Spin.Length + 2);
+            var selected = After(output, Spin.Length + 1);
             Assert.Matches(@"Knives \(disabled\)\s+button: Sets\s+text: 1\s", selected);
             Assert.Matches(@"Found 2 of 8\s+button: Show\s+text: In use\s+button: Show\s+button: Select\s+text: To be found", selected);
             Assert.DoesNotContain("New!", selected);
-            var sets = After(output, Spin.Length + 3);
+            var sets = After(output, Spin.Length + 2);
             Assert.Matches(@"Starter set\s+text: All found\s+((button: \w+|text: In use)\s+)+button: Grab\s+button: Info\s+text: Master set\s+text: Found 0 of 2[\s\S]*Classic set\s+text: Found 0 of 3", sets);
             Assert.Equal(1, sets.Split("button: Grab").Length - 1);
             // Rarity backgrounds (locked "_g"), the skill icon, and the classic set of three laid 2 + 2: A + B, C = award.
             Assert.Matches(@"rarity/common sprites/knives/knife01 .*rarity/epic_g sprites/knives/knife06 sprites/skills/knife06 .*knife05 [\w/ ]*separator/plus sprites/ui/separator/equals$", m_game.screens["set images"]);
-            var award = After(output, Spin.Length + 4);
+            var award = After(output, Spin.Length + 3);
             Assert.Contains("text: Your award\n  text: +200\n  button: Grab", award);
-            var taken = After(output, Spin.Length + 6);
+            var taken = After(output, Spin.Length + 5);
             Assert.Matches(@"Sets \(disabled\)\s+text: Starter set\s+text: All found\s+((button: \w+|text: In use)\s+)+text: 200\s+text: Master set", taken);
             Assert.Contains("text: 350", taken);
             var menu = PlayerRun.LastScreen(output);
