@@ -170,10 +170,13 @@ namespace Assets.game.scenes
 
             // ---
 
+            // Only a cloud build has the manifest; elsewhere the app settings' name and build stay.
             var manifestTextAsset = (TextAsset) Resources.Load(Defines.System.UnityCloudBuildManifest);
-            var ub = JsonUtility.FromJson<CloudBuildManifest>(manifestTextAsset.text);
-            appName = ub.cloudBuildTargetName;
-            appBuild = ub.buildNumber;
+            if (manifestTextAsset != null) {
+                var ub = JsonUtility.FromJson<CloudBuildManifest>(manifestTextAsset.text);
+                appName = ub.cloudBuildTargetName;
+                appBuild = ub.buildNumber;
+            }
 
             var config = new WebConfig(
                 appName,
@@ -301,13 +304,17 @@ namespace Assets.game.scenes
                 .Then(SetupHockeyApp)
                 .Then(CheckForUpdates)
                 .Then(() => {
-                    Future.Value()
+                    return Future.Value()
                     .Then(() => m_social.Authenticate())
                     .Then(() => m_social.GetToken())
                     .Then(token => m_server.AuthGooglePlay(token))
                     .Then(CheckRestoreProgress)
                     .Catch<SocialException>(ex => {
-                    });
+                    })
+                    // Awaited, so the account loads after the restore; any other failure is shown
+                    // and the start goes on once the alert is closed.
+                    .Catch<Exception>(ex => m_router.Alert(Localization.Localize("ERROR_TITLE"),
+                        Localization.Localize("ERROR_DESC", "message", ex.Message), true));
                 })
                 .Then(DownloadConfig);
         }

@@ -276,13 +276,17 @@ namespace Game.Tests
             Knife(panels[1], "knife07").OnOpenClick();
             Assert.Equal(new[] { "knife03", "knife05", "knife01", "knife02", "knife04", "knife06", "knife07", "knife08" }, probe.router.details.knives);
             Assert.Equal(6, probe.router.details.currentKnifeIndex);
-            Knife(panels[0], "knife05").OnOpenClick();
+            var listed = Knife(panels[0], "knife05");
+            listed.OnOpenClick();
             Assert.Equal(1, probe.router.details.currentKnifeIndex);
 
             var classic = probe.model.sets.panels.value.First(o => o.key == "KNIVES SET KNIFESET_CLASSIC");
             Knife(classic, "knife05").OnOpenClick();
             Assert.Equal(new[] { "knife02", "knife03", "knife05" }, probe.router.details.knives);
             Assert.Equal(2, probe.router.details.currentKnifeIndex);
+            // The same knife in the list still pages through the list.
+            listed.OnOpenClick();
+            Assert.Equal(8, probe.router.details.knives.Length);
 
             var all = m_game.probes["all"].model.knives.panels.value;
             Assert.Single(all);

@@ -13,8 +13,10 @@ using Assets.game.model.knife;
 using Assets.game.model.knifeSet;
 using Assets.game.model.roulette;
 using Assets.game.scenes;
+using Assets.game.scenes.roulette;
 using CodeWriter.Async;
 using CodeWriter.Config.Resources;
+using CodeWriter.resources;
 using CodeWriter.Security.Crypt;
 using CodeWriter.Storage;
 using CodeWriter.Storage.Json;
@@ -281,6 +283,13 @@ namespace Game.Tests
             NewAccount(null, 1000, 0, "knife01", "knife02", "knife03", "knife04", "knife05", "knife06", "knife07");
             roulette = CodeWriter.Unity.Locator.Resolve<Roulette>();
             Assert.Equal(new[] { "gold", "ticket" }, roulette.GetCategories().Select(c => c.type));
+
+            // A knife granted outside a spin leaves its item on until the next spin: the roller
+            // still fills cells from it, with a knife of that rarity.
+            var rare = NewAccount(OneItem("knife", "{\"name\": \"r\", \"type\": \"knife\", \"knife_rarity\": \"rare\", \"probability\": 1}"), 0, 0, "knife01", "knife04");
+            rare.GrantKnife("knife05");
+            CodeWriter.Unity.Locator.Register(new ResourcesService());
+            Assert.Equal("rare", new RouletteRollerModel().GetRandomItem().knifeRarity.value);
         }
 
         [Fact]

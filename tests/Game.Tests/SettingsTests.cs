@@ -125,6 +125,7 @@ namespace Game.Tests
             File.Delete(Path.Combine(run.dataPath, "playerprefs.json"));
             var screens = Play(run, "wait 3|show|key Escape|wait 1|show|click Ok|wait 1|show|click Play|wait 1", Throw);
             Has(screens[0], "text: The server has progress saved for your account. Load it?");
+            Assert.DoesNotContain("button: Play", screens[0]); // the start waits for the answer
             Has(screens[1], "button: Ok"); // it can't be cancelled
             Has(screens[2], "text: 252\n  text: 3\n"); // the running game goes on from the server's copy
 
@@ -176,6 +177,8 @@ namespace Game.Tests
             {
                 listener.Stop();
             }
+            // A build without the cloud build manifest keeps the app settings' name and build.
+            File.Delete(Path.Combine(Path.GetDirectoryName(run.program), "Resources", "UnityCloudBuildManifest.json"));
             Has(Play(run, "wait 3|click Settings|wait 1|show")[0], "text: v.1.0 (1/0)");
         }
 
@@ -198,13 +201,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AFailureNobodyHandlesShowsTheErrorAlert()
+        public void AServerFailureAtTheStartShowsTheErrorAlertThenTheGameGoesOn()
         {
             var run = new PlayerRun();
             File.WriteAllText(Path.Combine(run.dataPath, "server.json"), "not json");
-            var screens = Play(run, "wait 3|show|key Escape|wait 1|show");
+            var screens = Play(run, "wait 3|show|click Close|wait 1|show");
             Has(screens[0], "text: Error", "text: Something went wrong: server file unreadable:");
             Assert.DoesNotContain("Something went wrong", screens[1]);
+            Has(screens[1], "button: Play");
         }
 
         private static int FreePort()
@@ -271,7 +275,8 @@ namespace Game.Tests
             Assert.Equal(42u, again.NullableUIntValue("seed", 7).value);
             again.NullableUIntValue("seed").value = null;
             Assert.Equal(7u, again.NullableUIntValue("seed", 7).value);
-            Assert.Equal(new[] { when, when.AddDays(1) }, again.DateTimeArraysValue("ds").value.Select(d => d.ToUniversalTime()));
+            Assert.Equal(new[] { when, when.AddDays(1) }, again.DateTimeArraysValue("ds").value);
+            Assert.All(again.DateTimeArraysValue("ds").value, d => Assert.Equal(DateTimeKind.Utc, d.Kind));
         }
 
         private static Ads NewAds(string loseAds, string interstitial = "\"interval_minutes\": 2, \"interval_losses\": 3")

@@ -16,7 +16,7 @@ namespace Assets.utils {
 
         public static DateTime Parse(string str) {
             // ParseExact throws on any string not in that format.
-            return DateTime.ParseExact(str, FMT, CultureInfo.InvariantCulture);
+            return DateTime.ParseExact(str, FMT, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
         }
     }
 }

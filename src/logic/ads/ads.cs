@@ -101,6 +101,8 @@ namespace Assets.game.logic.ads
 
             isGameDefeatAdAwailable = Atom.Func<bool>(() =>
             {
+                m_timer.Get();
+
                 if (m_account.spinGoldFee.value < m_def.loseAds.minRouletteGoldFee)
                 {
                     return false;

@@ -9,7 +9,7 @@ namespace Assets.game.logic.server
 		/// </summary>
 		public static string Calculate(string input)
 		{
-			System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
+			using System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create();
 			byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(input);
 			byte[] hash = md5.ComputeHash(inputBytes);
 

@@ -190,16 +190,15 @@ namespace Assets.game.scenes.collection
         /// An award knife opens details alone, as a one-item list at index 0.
         /// </summary>
         ICollectionKnifeViewModel CreateAwardKnifeItemModel(KnifeDef knifeDef) {
-            var model = CreateKnifeItemModelInternal(knifeDef);
+            var model = CreateKnifeItemModelInternal(knifeDef, m_awardKnivesModelsCache);
             model.onOpenClick = () => ShowKnife(new[] { knifeDef.key }, 0);
             return model;
         }
 
-        CollectionKnifeViewModel CreateKnifeItemModelInternal(KnifeDef knifeDef) {
-            // Knife item models are shared across the list, set and award views. The callers below
-            // overwrite onOpenClick on the shared instance, so the last caller sets the handler
-            // for every place the model appears.
-            return FromCacheOrNew(m_knivesModelsCache, knifeDef, def => new CollectionKnifeViewModel {
+        CollectionKnifeViewModel CreateKnifeItemModelInternal(KnifeDef knifeDef, Dictionary<KnifeDef, CollectionKnifeViewModel> cache) {
+            // The list, set and award views each keep their own cache of knife item models, so
+            // the onOpenClick a caller below sets holds only where that model appears.
+            return FromCacheOrNew(cache, knifeDef, def => new CollectionKnifeViewModel {
                 key = def.key,
                 price = Atom.Func(() => m_store.HasProduct(def.key) ? "KNIFE_RESTORE".Localize() : m_store.GetProductPrice(def.key)),
                 active = Atom.Func(() => m_account.activeKnife.value == def.key),
@@ -217,13 +216,13 @@ namespace Assets.game.scenes.collection
         }
 
         ICollectionItemViewModel CreateListKnifeItemModel(KnifeDef def) {
-            var model = CreateKnifeItemModelInternal(def);
+            var model = CreateKnifeItemModelInternal(def, m_knivesModelsCache);
             model.onOpenClick = () => ShowKnifeInAll(def);
             return model;
         }
 
         ICollectionItemViewModel CreateSetKnifeItemModel(KnifeDef def) {
-            var model = CreateKnifeItemModelInternal(def);
+            var model = CreateKnifeItemModelInternal(def, m_setKnivesModelsCache);
             model.onOpenClick = () => ShowKnifeInSet(def);
             return model;
         }
@@ -371,6 +370,8 @@ namespace Assets.game.scenes.collection
         readonly CollectionView m_view;
 
         readonly Dictionary<KnifeDef, CollectionKnifeViewModel> m_knivesModelsCache = new Dictionary<KnifeDef, CollectionKnifeViewModel>();
+        readonly Dictionary<KnifeDef, CollectionKnifeViewModel> m_setKnivesModelsCache = new Dictionary<KnifeDef, CollectionKnifeViewModel>();
+        readonly Dictionary<KnifeDef, CollectionKnifeViewModel> m_awardKnivesModelsCache = new Dictionary<KnifeDef, CollectionKnifeViewModel>();
         readonly Dictionary<KnifeSetDef, ICollectionPanelViewModel> m_knivesSetsModelsCache = new Dictionary<KnifeSetDef, ICollectionPanelViewModel>();
 
         Atom<KnifeDef[]> m_revealedKnives;

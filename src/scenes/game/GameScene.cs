@@ -35,6 +35,8 @@ namespace Assets.game.scenes.game
 
         protected readonly IInputModule m_input;
         protected readonly Game m_game;
+        // The pending step after the results; disposed with the scene.
+        protected Timer m_resultsTimer;
 
         private readonly BackgroundView m_backgroundView;
         private readonly GameResultView m_resultView;
@@ -142,6 +144,10 @@ namespace Assets.game.scenes.game
         protected override void OnDrop()
         {
             base.OnDrop();
+            if (m_resultsTimer != null)
+            {
+                m_resultsTimer.Dispose();
+            }
             m_storage.Save();
             // Time scale is reset when leaving the scene, so that a scale set during play does not
             // carry over to other scenes.
@@ -458,7 +464,7 @@ namespace Assets.game.scenes.game
         {
             // Results are held back for one second so the landing can play out. If an interstitial
             // ad is available, the result view is shown only after the ad has finished.
-            Timer.Delayed(1f, () =>
+            m_resultsTimer = Timer.Delayed(1f, () =>
             {
                 m_gameView.Hide();
                 m_ads.OnGameDefeat();
@@ -466,7 +472,7 @@ namespace Assets.game.scenes.game
                 {
                     Future.Value()
                         .Then(() => m_ads.ShowGameInterstitialAd())
-                        .Then(() => m_resultView.Show());
+                        .WhenComplete(() => m_resultView.Show());
                 }
                 else
                 {

@@ -71,6 +71,10 @@ namespace Assets.game.scenes.game
         protected override void OnDrop()
         {
             base.OnDrop();
+            if (m_transition != null)
+            {
+                m_transition.Dispose();
+            }
             m_input.stateChanged -= OnInputStateChanged;
             m_tutorialView.HideAndDrop();
         }
@@ -91,7 +95,7 @@ namespace Assets.game.scenes.game
             // GAME_RESTART_TIME (1 s) instead of showing the results screen.
             if (m_waitSuccessFlip)
             {
-                Timer.Delayed(GAME_RESTART_TIME, () => m_game.Restart());
+                m_resultsTimer = Timer.Delayed(GAME_RESTART_TIME, () => m_game.Restart());
             }
             else
             {

@@ -120,14 +120,17 @@ namespace Assets.game.scenes.roulette
 			string knife = null;
 			if (item.type == "knife") {
 				KnifeRarity rarity = KnifeUtils.GetRarity(item.knifeRarity);
-				// Only visible knives of that rarity the player does not own; if none remain, keys
-				// is empty and indexing it throws.
+				// Only visible knives of that rarity the player does not own; if none remain (the
+				// item is disabled only at the next spin), any visible knife of it fills the cell.
 				string[] keys = m_knivesRepo.GetKnives()
 					.Where(k=>k.visibleInCollection)
 					.Where(k=> k.rarity == rarity)
 					.Where(k=>!m_account.HasKnife(k.key))
 					.Select(k=>k.key)
 					.ToArray();
+				if (keys.Length == 0) {
+					keys = m_knivesRepo.GetKnives().Where(k=>k.visibleInCollection && k.rarity == rarity).Select(k=>k.key).ToArray();
+				}
 				
 				knife = keys[UnityEngine.Random.Range(0, keys.Length)];
 			}

@@ -215,8 +215,9 @@ namespace Assets.game.scenes.roulette
 					return router.OpenStoreGrab(title, amount, type, knife);
 				})
 				.WhenComplete(()=> {
-					// Runs on success and failure alike, so balances are refreshed even if the
-					// spin or prize screen fails.
+					// Runs on success and failure alike, so the roll buttons come back and balances
+					// are refreshed even if the spin or prize screen fails.
+					m_isRolling.value = false;
 					UpdateAmounts();
 				});
 		}

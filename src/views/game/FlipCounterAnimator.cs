@@ -78,6 +78,8 @@ namespace Assets.game.views.game
             // alpha, swap the text while dim, then grow back.
             if (count == 2)
             {
+                // The running tween is cancelled first: its cancel (Empty) would clear the text.
+                m_tween.Cancel();
                 m_text.text = text;
 
                 var tParallel = Tween.parallel(

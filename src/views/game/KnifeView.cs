@@ -52,9 +52,9 @@ namespace Assets.game.views.game
 
         PigeonCoopToolkit.Effects.Trails.TrailGroup trail
         {
-            // Unity's overloaded null check is bypassed by ??, so a destroyed m_trail still counts
-            // as present here.
-            get { return m_trail ?? m_customTrail; }
+            // The engine's null check, so an unassigned or destroyed m_trail gives way to the
+            // custom trail.
+            get { return m_trail ? m_trail : m_customTrail; }
         }
 
         float trailMinAngle
