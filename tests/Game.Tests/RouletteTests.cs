@@ -259,7 +259,7 @@ namespace Game.Tests
                 + "{\"name\": \"b\", \"type\": \"gold\", \"probability\": 0.3}, {\"name\": \"c\", \"type\": \"gold\", \"probability\": 0.2}";
             var category = NewRoulette(OneItem("gold", items)).GetCategories()[0];
             var all = category.items;
-            category.RecalculateProbabilties(all[0]);
+            category.RecalculateProbabilities(all[0]);
             Assert.Equal(0.4f, all[0].probability, 4);
             Assert.Equal(0.36f, all[1].probability, 4);
             Assert.Equal(0.24f, all[2].probability, 4);

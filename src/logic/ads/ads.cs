@@ -144,7 +144,7 @@ namespace Assets.game.logic.ads
 
         public Future ShowGameInterstitialAd()
         {
-            return (Future)Future.Run<CodeWriter.Ads.InterstitialShowResult>(() =>
+            return Future.Run<CodeWriter.Ads.InterstitialShowResult>(() =>
             {
                 if (!isGameInterstitialAdAwailable.value)
                 {

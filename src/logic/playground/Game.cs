@@ -139,12 +139,12 @@ namespace Assets.game.logic.playground
 			RawNode knifeAndMode = null;
 
 			string modeKey = KnifeUtils.GetKnifeModeKey(mode);
-			RawNode knifNode = m_knivesSettings.GetNode(knife);
-			RawNode modes = knifNode.GetNode("modes");
+			RawNode knifeNode = m_knivesSettings.GetNode(knife);
+			RawNode modes = knifeNode.GetNode("modes");
 			if (modes.CheckKey(modeKey))
 			{
 				RawNode modeNode = modes.GetNode(modeKey);
-				knifeAndMode = modeNode.WithFallback(knifNode);
+				knifeAndMode = modeNode.WithFallback(knifeNode);
 			}
 			else
 			{

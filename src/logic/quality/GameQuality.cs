@@ -23,9 +23,9 @@ namespace Assets.game.logic.quality
 		public GameQuality(GameQualityDef def)
 		{
 			m_def = def;
-			// Level 1 is used when nothing is stored. The SetLevel call applies the stored level
+			// Normal is used when nothing is stored. The SetLevel call applies the stored level
 			// to Unity at startup.
-			m_level = Atom.Value((GameQualityLevel)m_localStorage.GetInt(STORAGE_KEY, 1));
+			m_level = Atom.Value((GameQualityLevel)m_localStorage.GetInt(STORAGE_KEY, (int)GameQualityLevel.Normal));
 			SetLevel(m_level.value);
 		}
 

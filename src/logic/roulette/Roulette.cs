@@ -48,9 +48,9 @@ namespace Assets.game.logic.roulette
 			return m_categories.Where(o => !o.disabled).ToArray();
 		}
 
-		public RouletteItem[] GetItems(RouletteCategory winnedCategory)
+		public RouletteItem[] GetItems(RouletteCategory category)
 		{
-			return winnedCategory.items.Where(o => !o.disabled).ToArray();
+			return category.items.Where(o => !o.disabled).ToArray();
 		}
 
 		/// <summary>
@@ -64,7 +64,7 @@ namespace Assets.game.logic.roulette
 			RouletteCategory winnedCategory = m_categorySwitcher.Switch(categories);
 			RouletteItem[] items = GetItems(winnedCategory);
 			RouletteItem winnedItem = m_itemSwitcher.Switch(items);
-			winnedCategory.RecalculateProbabilties(winnedItem);
+			winnedCategory.RecalculateProbabilities(winnedItem);
 			return winnedItem;
 		}
 
@@ -79,7 +79,7 @@ namespace Assets.game.logic.roulette
 				for (int j = 0; j < m_categories[i].items.Length; j++)
 				{
 					var multiplied = m_categories[i].items[j].amount as MultipliedRangeAmount;
-					if (multiplied != null && multiplied.multiplierName == "gold")
+					if (multiplied != null && multiplied.multiplierName == RouletteConsts.AMOUNT_GOLD_MULTIPLIED)
 					{
 						multiplied.SetMultiplier(goldFee);
 					}
@@ -196,7 +196,7 @@ namespace Assets.game.logic.roulette
 		/// example, a winner at 0.5 with a decrease of 0.2 loses 0.1, and items at 0.3 and 0.2 gain
 		/// 0.06 and 0.04.
 		/// </summary>
-		internal void RecalculateProbabilties(RouletteItem taked)
+		internal void RecalculateProbabilities(RouletteItem taked)
 		{
 			float taken = taked.DecreaseProbability();
 
@@ -213,8 +213,7 @@ namespace Assets.game.logic.roulette
 
 			foreach (var item in items)
 			{
-				float prob = taken / totalProb;
-				item.IncreaseProbability(prob);
+				item.IncreaseProbability(taken / totalProb);
 			}
 		}
 
@@ -230,7 +229,7 @@ namespace Assets.game.logic.roulette
 
 		private readonly RouletteItemDef m_def;
 		private readonly IRouletteAmount m_amount;
-		private float m_propability;
+		private float m_probability;
 
 		private readonly CodeWriter.Storage.IStorage m_storage =
 			Locator.Resolve<CodeWriter.Storage.IStorage>();
@@ -240,18 +239,18 @@ namespace Assets.game.logic.roulette
 			m_def = def;
 			// The stored value, keyed by "rp" plus name, takes precedence over the def. Items with
 			// the same name share one stored value.
-			m_propability = m_storage.GetFloat(PREFS_PROBABILITY_KEY + name, def.probability);
+			m_probability = m_storage.GetFloat(PREFS_PROBABILITY_KEY + name, def.probability);
 
 			switch (def.amountType)
 			{
 				// Any unrecognised amountType falls back to a fixed amount.
-				case "range_gold_multiplied": m_amount = new MultipliedRangeAmount(def.amountMin, def.amountMax, "gold"); break;
+				case "range_gold_multiplied": m_amount = new MultipliedRangeAmount(def.amountMin, def.amountMax, RouletteConsts.AMOUNT_GOLD_MULTIPLIED); break;
 				case "range": m_amount = new RangeAmount((int)def.amountMin, (int)def.amountMax); break;
 				default: m_amount = new SingleAmount((int)def.amount); break;
 			}
 		}
 
-		public float probability { get { return m_propability; } }
+		public float probability { get { return m_probability; } }
 		public string name { get { return m_def.name; } }
 		public string type { get { return m_def.type; } }
 		public IRouletteAmount amount { get { return m_amount; } }
@@ -260,8 +259,8 @@ namespace Assets.game.logic.roulette
 
 		internal float DecreaseProbability()
 		{
-			float amount = m_propability * m_def.probabilityDecrease;
-			m_propability -= amount;
+			float amount = m_probability * m_def.probabilityDecrease;
+			m_probability -= amount;
 			SaveProbability();
 			return amount;
 		}
@@ -269,7 +268,7 @@ namespace Assets.game.logic.roulette
 		internal float IncreaseProbability(float modifier)
 		{
 			float prob = probability * modifier;
-			m_propability += prob;
+			m_probability += prob;
 			SaveProbability();
 			return prob;
 		}

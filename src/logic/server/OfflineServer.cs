@@ -207,7 +207,7 @@ namespace Assets.game.logic.server
                 }
             }
 
-            request.AddField("data", (localData.Stringify()));
+            request.AddField("data", localData.Stringify());
         }
 
         /// <summary>
