@@ -173,9 +173,9 @@ namespace Assets.game.scenes
             // Only a cloud build has the manifest; elsewhere the app settings' name and build stay.
             var manifestTextAsset = (TextAsset) Resources.Load(Defines.System.UnityCloudBuildManifest);
             if (manifestTextAsset != null) {
-                var ub = JsonUtility.FromJson<CloudBuildManifest>(manifestTextAsset.text);
-                appName = ub.cloudBuildTargetName;
-                appBuild = ub.buildNumber;
+                var manifest = JsonUtility.FromJson<CloudBuildManifest>(manifestTextAsset.text);
+                appName = manifest.cloudBuildTargetName;
+                appBuild = manifest.buildNumber;
             }
 
             var config = new WebConfig(
@@ -224,9 +224,9 @@ namespace Assets.game.scenes
 
         private static KnifeSetsRepo GetKnifeSetsRepo(IConfig config)
         {
-            var knivesRaw = config.GetRawNode(Defines.Config.KnifeSets);
-            var knivesDef = new KnifeSetsDef(knivesRaw);
-            return new KnifeSetsRepo(knivesDef);
+            var knifeSetsRaw = config.GetRawNode(Defines.Config.KnifeSets);
+            var knifeSetsDef = new KnifeSetsDef(knifeSetsRaw);
+            return new KnifeSetsRepo(knifeSetsDef);
         }
 
         private static IAccount GetAccount(IConfig config)

@@ -59,13 +59,13 @@ namespace Assets.game.scenes {
     }
 
     public void
-    SetTicketVisible(bool ticket) {
-      m_ticketModel.SetVisible(ticket);
+    SetTicketVisible(bool visible) {
+      m_ticketModel.SetVisible(visible);
     }
 
     public void
-    SetGoldVisible(bool gold) {
-      m_goldModel.SetVisible(gold);
+    SetGoldVisible(bool visible) {
+      m_goldModel.SetVisible(visible);
     }
 
     public void 
@@ -80,7 +80,7 @@ namespace Assets.game.scenes {
   /// </summary>
   class CurrencyModel : ICurrencyModel {
     Atom<bool> m_visible;
-    Atom<bool> m_freezed;
+    Atom<bool> m_frozen;
     IAtom<int> m_realAmount;
     Atom<int> m_displayAmount;
     
@@ -89,7 +89,7 @@ namespace Assets.game.scenes {
     public
     CurrencyModel(string name, IAtom<int> amount) {
       m_visible = Atom.Value(false);
-      m_freezed = Atom.Value(false);
+      m_frozen = Atom.Value(false);
 
       m_realAmount = amount;
       // Seeded from the account so the first freeze has a value before FreezeAmount runs.
@@ -99,7 +99,7 @@ namespace Assets.game.scenes {
 
       // While frozen the snapshot is shown; e.g. 100 frozen, then the account reaches 150, and 100
       // stays shown until UpdateAmount.
-      this.amount = Atom.Func(() => m_freezed.value 
+      this.amount = Atom.Func(() => m_frozen.value 
           ? m_displayAmount.value 
           : m_realAmount.value
       );
@@ -116,7 +116,7 @@ namespace Assets.game.scenes {
 
     public void
     FreezeAmount() {
-      m_freezed.value = true;
+      m_frozen.value = true;
       // Snapshot is taken on every call, so freezing again moves the shown value up to the current
       // total.
       m_displayAmount.value = m_realAmount.value;
@@ -124,7 +124,7 @@ namespace Assets.game.scenes {
 
     public void 
     UpdateAmount() {
-      m_freezed.value = false;
+      m_frozen.value = false;
     }
     
 

@@ -350,9 +350,9 @@ namespace Assets.game.scenes.collection
             m_account.RevealKnifeSet(knifeSetDef.key);
             var title = "YOUR_AWARD".Localize();
             var amount = knifeSetDef.award.amount;
-            var award = knifeSetDef.award.type;
+            var type = knifeSetDef.award.type;
             var knife = knifeSetDef.award.knife;
-            router.OpenStoreGrab(title, amount, award, knife);
+            router.OpenStoreGrab(title, amount, type, knife);
         }
 
         readonly KnifeSetsRepo m_knifeSetsRepo = Locator.Resolve<KnifeSetsRepo>();

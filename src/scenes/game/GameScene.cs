@@ -378,10 +378,10 @@ namespace Assets.game.scenes.game
                 .Catch((NoAdsAvailableException ex) =>
                 {
                     Analytics.TrackEvent(Defines.Analytics.NoAdsAvailable);
-                    string titile = Local.Localize("NO_ADS_AVAILABLE_TITLE");
+                    string title = Local.Localize("NO_ADS_AVAILABLE_TITLE");
                     string message = Local.Localize("NO_ADS_AVAILABLE_DESC");
                     string okText = Local.Localize("NO_ADS_AVAILABLE_OK");
-                    return (Future)router.Alert(titile, message, true, okText);
+                    return (Future)router.Alert(title, message, true, okText);
                 });
         }
 

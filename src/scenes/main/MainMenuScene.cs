@@ -80,7 +80,7 @@ namespace Assets.game.scenes.main
             var ok = Localization.Localize("EXITGAME_POPUP_OK");
             var no = Localization.Localize("EXITGAME_POPUP_NO");
 
-            ((IRouter)router).Alert(title, desc, cancellable: true, negative: no, positive: ok)
+            router.Alert(title, desc, cancellable: true, negative: no, positive: ok)
                 .Then(button =>
                 {
                     // The positive button carries the "ok" label, so Positive means the player
@@ -153,7 +153,7 @@ namespace Assets.game.scenes.main
                     var title = Localization.Localize("COMINGSOON_POPUP_TITLE");
                     var desc = Localization.Localize("COMINGSOON_POPUP_DESC_LEADERBOARD");
                     var ok = Localization.Localize("COMINGSOON_POPUP_OK");
-                    ((IRouter)router).Alert(title, desc, true, ok);
+                    router.Alert(title, desc, true, ok);
                 },
                 onKnifeClick = () => router.ShowKnifeDetails(new scenes.knifeDetails.KnifeDetailsProps(m_account.activeKnife.value)),
 
@@ -167,8 +167,7 @@ namespace Assets.game.scenes.main
         private Sprite LoadKnifeSprite(string knife)
         {
             var def = m_knivesRepo.GetKnife(knife);
-            var sprite = m_resources.LoadSpriteFromPrefab(def.prefab);
-            return sprite;
+            return m_resources.LoadSpriteFromPrefab(def.prefab);
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Assets.game.scenes.roulette
 				RouletteCategory category = categories[UnityEngine.Random.Range(0, categories.Length)];
 				RouletteItem[] items = m_roulette.GetItems(category);
 				RouletteItem item = items[UnityEngine.Random.Range(0, items.Length)];
-				random = GetRandomElement(item);
+				random = GetRandomReward(item);
 			} while (count++ < 5 && !CanBeNextReward(random));
 			
 			
@@ -115,7 +115,7 @@ namespace Assets.game.scenes.roulette
 			return (m_modelsPool.Count > 0 ? m_modelsPool.Dequeue() : new RouletteRollerItemModel());
 		}
 
-		private SpinReward GetRandomElement(RouletteItem item)
+		private SpinReward GetRandomReward(RouletteItem item)
 		{
 			string knife = null;
 			if (item.type == "knife") {

@@ -58,8 +58,8 @@ namespace Assets.game.scenes.roulette
 				if (canAdsRoll.value) {
 					// Shortfall between fee and current gold; with a fee of 100 and 70 gold this
 					// shows 30.
-					int requiredAds = m_account.spinGoldFee.value - m_gold.value;
-					return "ROULETTE_FEE_GOLD_ADS".Localize("num", m_gold.value, "ads_num", requiredAds);
+					int missingGold = m_account.spinGoldFee.value - m_gold.value;
+					return "ROULETTE_FEE_GOLD_ADS".Localize("num", m_gold.value, "ads_num", missingGold);
 				}
 				return "ROULETTE_FEE_GOLD_LOCKED".Localize("num", m_account.spinGoldFee.value);
 			});

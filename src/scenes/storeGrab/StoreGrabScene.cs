@@ -36,7 +36,7 @@ namespace Assets.game.scenes.storeGrab {
 			m_onGrab = onGrab;
 			
 			var model = new StoreGrabModel() {
-				title     = Atom.Value<string>(title),
+				title     = Atom.Value(title),
 				amount    = Atom.Func(() => Localization.Localize("AWARD_AMOUNT", "num", amount)),
 				icon      = Atom.Value(item),
 				knifeIcon = Atom.Func(() => knife != null ? m_resources.LoadSpriteFromPrefab(m_knivesRepo.GetKnife(knife).prefab) : null),
