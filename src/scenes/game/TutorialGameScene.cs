@@ -188,7 +188,7 @@ namespace Assets.game.scenes.game
         private void MoreCompressedState()
         {
             m_tutorialModel.SetText("TUTORIAL_GAME_MORECOMPRESSED");
-            m_tutorialView.EnterMoreComperessedState();
+            m_tutorialView.EnterMoreCompressedState();
 
             // Queued behind this state's 2 s lifetime, so the "more compressed" hint stays visible
             // before the hold prompt returns.

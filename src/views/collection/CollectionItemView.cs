@@ -2,8 +2,8 @@ using CodeWriter.ViewFramework;
 
 namespace Assets.game.views.collection
 {
-    public abstract class CollectionItemView<TCollectionItemView>: 
-        UIView<TCollectionItemView>, ICollectionItemView where TCollectionItemView: ICollectionItemViewModel
+    public abstract class CollectionItemView<TModel>: 
+        UIView<TModel>, ICollectionItemView where TModel: ICollectionItemViewModel
     {
         /// <summary>
         /// Makes the typed model visible through the untyped interface.
@@ -13,7 +13,7 @@ namespace Assets.game.views.collection
         public void SetModel( ICollectionItemViewModel model )
         {
             // Throws InvalidCastException if the model is not of this view's model type.
-            base.SetModel( (TCollectionItemView)model );
+            base.SetModel( (TModel)model );
         }
     }
 }

@@ -80,18 +80,18 @@ namespace Assets.game.views.collection
             m_lockRoot.SetActive( rarityLocked );
             if ( m_bgImageSet )
                 m_bgImageSet.SetImage( rarity );
-            var active = this.model.revealed.value;
+            var revealed = this.model.revealed.value;
             var selected = this.model.active.value;
             // The price is set only for unrevealed knives, so a revealed knife keeps its last
             // price text.
-            if(!active)
+            if(!revealed)
                 m_price.text = this.model.price.value;
             if ( m_revealed )
-                m_revealed.gameObject.SetActive( active && (selected || (m_selectButton == null) ) );
+                m_revealed.gameObject.SetActive( revealed && (selected || (m_selectButton == null) ) );
             if ( m_buyButton )
-                m_buyButton.gameObject.SetActive( this.model.canBuy.value && !active );
+                m_buyButton.gameObject.SetActive( this.model.canBuy.value && !revealed );
             if ( m_selectButton )
-                m_selectButton.gameObject.SetActive( active && !selected );
+                m_selectButton.gameObject.SetActive( revealed && !selected );
             if ( m_newLabel )
                 m_newLabel.SetActive( this.model.isNew.value );
             RenderSkill();

@@ -48,7 +48,6 @@ namespace Assets.game.views.collection
         {
             // Panels must exist before their positions and sizes are read below.
             m_panelViews.Render( this.model.panels.value );
-            var models = this.model.panels.value;
             var tween = Tween.parallel();
             float current = m_offset.top;
             foreach ( var panelView in m_panelViews )

@@ -34,7 +34,7 @@ namespace Assets.game.views.gameTutorial
             m_animator.SetTrigger("GoldForFlip");
         }
 
-        public void EnterMoreComperessedState()
+        public void EnterMoreCompressedState()
         {
             m_animator.SetTrigger("MoreComperessed");
         }

@@ -95,10 +95,10 @@ namespace Assets.game.views.roulette
 
         private void DestroyItems()
         {
-            foreach (RouletteRollerItemView rouletteRollerItemView in m_itemViews)
+            foreach (var itemView in m_itemViews)
             {
-                rouletteRollerItemView.ResetModel();
-                GameObjectPool.Recycle(rouletteRollerItemView.gameObject, true);
+                itemView.ResetModel();
+                GameObjectPool.Recycle(itemView.gameObject, true);
             }
 
             // The entries are cleared so recycled views are not kept referenced between
@@ -110,8 +110,8 @@ namespace Assets.game.views.roulette
         {
             // Example: with height 100 and offsets 0.2..0.8, stopOffset falls in -30..30, so the
             // strip overshoots or undershoots around the cell centre.
-            float stopOffsetHalf = m_itemHeight * 0.5f;
-            float stopOffset = -stopOffsetHalf + m_itemHeight * UnityEngine.Random.Range(m_rollStopOffsetMin, m_rollStopOffsetMax);
+            float halfItemHeight = m_itemHeight * 0.5f;
+            float stopOffset = -halfItemHeight + m_itemHeight * UnityEngine.Random.Range(m_rollStopOffsetMin, m_rollStopOffsetMax);
             // Example: 30 items of height 100 give a travel of 3000 units before the offset.
             float distance = m_rollScrolledItemCount * m_itemHeight;
 
@@ -156,8 +156,8 @@ namespace Assets.game.views.roulette
         private void UpdateRolling()
         {
             // Unscaled time is used so a paused or slowed timescale does not stall the roll.
-            float rollState = m_rollCurve.Evaluate(Mathf.Clamp01((Time.unscaledTime - m_data.startTime) / m_rollDuration));
-            float position = Mathf.Lerp(0f, m_data.distanceWithOffset, rollState);
+            float rollProgress = m_rollCurve.Evaluate(Mathf.Clamp01((Time.unscaledTime - m_data.startTime) / m_rollDuration));
+            float position = Mathf.Lerp(0f, m_data.distanceWithOffset, rollProgress);
             // Only the change since the last frame is applied, because Rotate keeps shifting the
             // container back by whole item heights.
             float delta = position - m_data.lastPosition;
@@ -166,7 +166,7 @@ namespace Assets.game.views.roulette
 
             Rotate();
             
-            if (rollState >= 1f)
+            if (rollProgress >= 1f)
             {
                 m_rollState = RollState.Back;
                 m_data.startTime = Time.unscaledTime;
@@ -175,17 +175,17 @@ namespace Assets.game.views.roulette
 
         private void UpdateBackRolling()
         {
-            float rollBackState = m_rollBackCurve.Evaluate(Mathf.Clamp01((Time.unscaledTime - m_data.startTime) / m_rollBackDuration));
+            float rollBackProgress = m_rollBackCurve.Evaluate(Mathf.Clamp01((Time.unscaledTime - m_data.startTime) / m_rollBackDuration));
             // The back roll settles from the overshoot onto the exact distance, centring the won
             // item.
-            float position = Mathf.Lerp(m_data.distanceWithOffset, m_data.distanceWithoutOffset, rollBackState);
+            float position = Mathf.Lerp(m_data.distanceWithOffset, m_data.distanceWithoutOffset, rollBackProgress);
             float delta = position - m_data.lastPosition;
             m_data.lastPosition = position;
             m_itemsContainer.anchoredPosition += Vector2.down * delta;
 
             Rotate();
 
-            if (rollBackState >= 1f)
+            if (rollBackProgress >= 1f)
             {
                 m_rollState = RollState.Delay;
                 m_data.startTime = Time.unscaledTime;
@@ -204,7 +204,7 @@ namespace Assets.game.views.roulette
                 model.OnRollEnd();
                 m_onSpin.Invoke(false);
             }
-            else if (!m_lights.gameObject.activeSelf)
+            else if (!m_lights.activeSelf)
             {
                 m_lights.SetActive(true);
             }
@@ -222,16 +222,16 @@ namespace Assets.game.views.roulette
 
                 // The won item is put in at exactly the m_rollScrolledItemCount-th rotation, so it
                 // lands in the stopping slot after the full distance.
-                IRouletteRollerItemModel model = ++m_itemsCount == m_rollScrolledItemCount
-                    ? this.model.GetLastWinnedItem()
-                    : this.model.GetRandomItem();
+                IRouletteRollerItemModel itemModel = ++m_itemsCount == m_rollScrolledItemCount
+                    ? model.GetLastWinnedItem()
+                    : model.GetRandomItem();
 
                 var view = m_itemViews.Last();
                 // The outgoing model goes back to the roller model for reuse before the view takes
                 // the new one.
-                this.model.ReuseModel(view.model);
+                model.ReuseModel(view.model);
                 view.ResetModel();
-                view.SetModel(model);
+                view.SetModel(itemModel);
                 view.rectTransform.SetAsLastSibling();
 
                 itemRotated = true;

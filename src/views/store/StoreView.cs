@@ -11,8 +11,8 @@ namespace Assets.game.views.store {
         /// m_itemViews.
         /// </summary>
         protected override void Activate() {
-            for (int i = 0, a = 0; i < m_itemViews.Length; i++, a++) {
-                m_itemViews[i].SetModel(model.items[a]);
+            for (int i = 0; i < m_itemViews.Length; i++) {
+                m_itemViews[i].SetModel(model.items[i]);
             }
         }
 
