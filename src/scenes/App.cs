@@ -104,6 +104,9 @@ namespace Assets.game.scenes
             m_preloaderView = UIViews.Resolve<PreloaderView, IPreloaderViewModel>(Defines.UI.Preloader, preloaderModel, UIRoots.overlay);
             m_preloaderView.Show();
 
+            // Back is taken from the start, so an alert opened while loading closes with it too.
+            LoopOn(Loops.UPDATE, OnUpdate);
+
             // ---
 
             Future.Value()
@@ -481,8 +484,6 @@ namespace Assets.game.scenes
                 m_preloaderView.HideAndDrop();
                 m_router.OpenMainMenu();
 
-                LoopOn(Loops.UPDATE, OnUpdate);
-
                 Engine.applicationQuit.Connect(OnApplicationQuit, -1);
                 Engine.applicationPause.Connect(OnApplicationPause, -1);
             });
@@ -576,7 +577,7 @@ namespace Assets.game.scenes
         }
 
         private void OnUpdate() {
-            if (Input.GetKeyUp(KeyCode.Escape)) {
+            if (Input.GetKeyUp(KeyCode.Escape) && m_router.activeScene != null) {
                 OnRouteBack();
             }
         }

@@ -205,7 +205,7 @@ namespace Game.Tests
         {
             var run = new PlayerRun();
             File.WriteAllText(Path.Combine(run.dataPath, "server.json"), "not json");
-            var screens = Play(run, "wait 3|show|click Close|wait 1|show");
+            var screens = Play(run, "wait 3|show|key Escape|wait 1|show"); // back closes it, as Close does
             Has(screens[0], "text: Error", "text: Something went wrong: server file unreadable:");
             Assert.DoesNotContain("Something went wrong", screens[1]);
             Has(screens[1], "button: Play");
